@@ -1,0 +1,7 @@
+/// <summary>
+/// The only member, so it is also the default value.
+/// </summary>
+public enum CharacterEventType
+{
+    CharacterDied
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// WinManager.Win sets WinLoseScreen; Game is zero and the default.
+/// </summary>
+public enum GameState
+{
+    Game,
+    PauseAndOptions,
+    WinLoseScreen,
+    Fading
+}

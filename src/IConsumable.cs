@@ -1,0 +1,7 @@
+public interface IConsumable
+{
+    /// <summary>
+    /// Implementations define what consuming the item does.
+    /// </summary>
+    void Consume();
+}

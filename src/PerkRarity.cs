@@ -1,0 +1,9 @@
+public enum PerkRarity
+{
+  /// <summary>
+  /// Enum values are stored as integers, so reordering changes saved or serialized data.
+  /// </summary>
+  Common,
+  Rare,
+  Unique
+}

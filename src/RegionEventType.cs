@@ -1,0 +1,4 @@
+/// <summary>
+/// Two region event types: LoadRegion and RegionLoaded.
+/// </summary>
+public enum RegionEventType { LoadRegion, RegionLoaded}
