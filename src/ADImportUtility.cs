@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using static ADImportDTOs;
+using ADImportDTOs;
 
 
 

@@ -97,7 +97,7 @@ public class BoRegionBasedEventQueueEx : SaveableManagerBase<BoRegionBasedEventQ
     /// </summary>
     public void OnMMEvent(RegionEvents eventType)
     {
-        if (eventType.Type == RegionEventTypes.RegionChanged)
+        if (eventType.Type == RegionEventType.LoadRegion)
         {
             eventQueue.LoadRegion(eventType.Region);
         }

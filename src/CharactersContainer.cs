@@ -444,7 +444,7 @@ public class CharactersContainer
     {
         switch (eventType.CharacterEventType)
         {
-            case CharacterEventType.CharacterDeath:
+            case CharacterEventType.CharacterDied:
             {
                 var characterWindow = characterWindows.First(x => x.Character == eventType.Character);
 

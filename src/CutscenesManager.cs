@@ -72,9 +72,8 @@ public class CutscenesManager : ShowHideManagerBase<CutscenesManager>, ISaveable
 
     public void Save()
     {
-        // This branch runs only when the name is null or empty, so the stored value is never a
-        // real cutscene name.
-        if (string.IsNullOrEmpty(this.currentCutsceneName))
+        // Only a shown cutscene is stored; deloading one deletes the key through ClearState.
+        if (!string.IsNullOrEmpty(this.currentCutsceneName))
         {
             BoSaveLoadManager.Instance.SaveFile.Save("cutscenesState", this.currentCutsceneName);
         }

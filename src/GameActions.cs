@@ -4,9 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using Assets.Resources.Scripts.tools;
-using Assets.Resources.Scripts.ui;
-using Assets.Resources.Scripts.ui.events;
 using UnityEngine;
 using Steamworks;
 
@@ -168,12 +165,12 @@ public class GameActions : GenericGameActions
 
     public void TravelEx(float meters)
     {
-        TravelManager.Instance.Move(meters, useEvents: true);
+        TravelManager.Instance.Move(meters, animate: true);
     }
 
     public void TravelTest(float meters)
     {
-        TravelManager.Instance.Move(meters, useEvents: false);
+        TravelManager.Instance.Move(meters, animate: false);
     }
 
     public void TravelNoAnim(float meters)

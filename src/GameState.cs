@@ -6,5 +6,6 @@ public enum GameState
     Game,
     PauseAndOptions,
     WinLoseScreen,
-    Fading
+    Fading,
+    MainMenu
 }

@@ -380,7 +380,7 @@ public class RegionBasedQueue : IEventQueue
                 {
                     var newEvent = boProject.Events.Where(x =>
                         x.SubType == regionRule.BoEventSubtype
-                        && x.EventType == BoEventType.Normal &&
+                        && x.EventType == BoEventType.Random &&
                         (x.RegionType == currentRegion.RegionOfEvents || regionRule.IgnoreRegion)
                         && !usedEvents.Contains(x.Id)
                     ).GetRandomElement();

@@ -48,7 +48,7 @@ public class TravelManager : ManagerBase<TravelManager>
     public void Move(float meters, bool animate, bool consumeStats = true)
     {
         // Travel only starts in the normal game state, and a zero distance does nothing.
-        if (Statics.GameState != GameState.Normal || meters == 0)
+        if (Statics.GameState != GameState.Game || meters == 0)
             return;
 
         // Any negative distance means "use the default distance".
@@ -59,6 +59,7 @@ public class TravelManager : ManagerBase<TravelManager>
             HideElements();
 
         consumeStaminaAndSatiety = consumeStats;
+        Statics.DistanceInKm += meters / 1000;
 
         // A journey already under way just gets longer; starting a second coroutine would subtract
         // speed twice per tick.
@@ -217,7 +218,7 @@ public class TravelManager : ManagerBase<TravelManager>
         // Runs while the clock is behind its target or distance remains, and stops at once if the
         // game leaves the normal state.
         while ((timeBased && currentTimeOfTheDay < destinationTimeOfTheDay || metersToTravel > 0) 
-            && Statics.GameState == GameState.Normal)
+            && Statics.GameState == GameState.Game)
         {
             DayNightCycle();
             currentTimeOfTheDay = currentTimeOfTheDay.AddMinutes(1);

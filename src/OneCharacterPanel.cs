@@ -1,0 +1,85 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows one party member: the name, the four stats, the last line said or cried and a mark once
+/// dead. A click on the portrait raises OnPortraitClickEvent.
+/// </summary>
+public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
+{
+    [SerializeField] private Text characterName;
+    [SerializeField] private Text health;
+    [SerializeField] private Text satiety;
+    [SerializeField] private Text stamina;
+    [SerializeField] private Text morale;
+    [SerializeField] private Text line;
+    [SerializeField] private GameObject deadMark;
+    [SerializeField] private Button portraitButton;
+
+    private Character character;
+
+    public event Action<Character> OnPortraitClickEvent;
+
+    public GameObject GameObject { get { return gameObject; } }
+
+    /// <summary>
+    /// Set once per panel: the panel listens to the character's lines until it is destroyed.
+    /// </summary>
+    public Character Character
+    {
+        get { return character; }
+        set
+        {
+            character = value;
+            characterName.text = character.LocalizedCharacterName;
+            character.OnSay += ShowLine;
+            character.OnHit += ShowLine;
+            Refresh();
+        }
+    }
+
+    private void Awake()
+    {
+        portraitButton.onClick.AddListener(OnPortraitClick);
+    }
+
+    private void Update()
+    {
+        if (character != null)
+        {
+            Refresh();
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (character != null)
+        {
+            character.OnSay -= ShowLine;
+            character.OnHit -= ShowLine;
+        }
+    }
+
+    private void Refresh()
+    {
+        health.text = character.Health.Value.ToString("F0");
+        satiety.text = character.Satiety.Value.ToString("F0");
+        stamina.text = character.Stamina.Value.ToString("F0");
+        morale.text = character.Morale.Value.ToString("F0");
+        deadMark.SetActive(character.IsDead());
+    }
+
+    private void ShowLine(string text)
+    {
+        line.text = text;
+    }
+
+    private void OnPortraitClick()
+    {
+        if (OnPortraitClickEvent != null)
+        {
+            OnPortraitClickEvent(character);
+        }
+    }
+}
