@@ -128,19 +128,23 @@ namespace UnityEngine
         internal static List<MonoBehaviour> Behaviours(Func<MonoBehaviour, bool> which) =>
             objects.ToArray().SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().Where(which).ToList();
 
-        /// <summary>Sends OnApplicationQuit to the behaviours of active objects (once).</summary>
+        /// <summary>Sends OnApplicationQuit to the behaviours of active objects (once), those kept by
+        /// DontDestroyOnLoad last, so the scene's own objects have stored their state by then.</summary>
         public static void Quit()
         {
             if (quitDone) return;
             quitDone = true;
-            foreach (var b in Behaviours(b => b.awoken && b.gameObject.activeInHierarchy)) Object.Send(b, "OnApplicationQuit");
+            foreach (var b in Behaviours(b => b.awoken && b.gameObject.activeInHierarchy).OrderBy(b => Kept(b.transform)))
+                Object.Send(b, "OnApplicationQuit");
         }
+
+        private static bool Kept(Transform t) => t.parent == null ? t.gameObject.keep : Kept(t.parent);
 
         /// <summary>For tests: destroys every object, clears resources and engine statics, time back to 0.</summary>
         public static void Reset()
         {
             busy = suspend = 0;
-            foreach (var go in objects.ToArray()) if (go.transform.parent == null) Object.DestroyNow(go);
+            foreach (var go in objects.OrderBy(g => g.keep).ToArray()) if (go.transform.parent == null) Object.DestroyNow(go);
             objects.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
