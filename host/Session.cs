@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using MoreMountains.InventoryEngine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -18,6 +19,7 @@ public static class Session
     public static float StepTime = 3f;
 
     private static readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
+    private static string shownLabels = "";
 
     /// <summary>Starts the game afresh (as a new process would) with its saves in saveFolder.</summary>
     public static string Start(string saveFolder, int seed = 1)
@@ -29,6 +31,7 @@ public static class Session
         Statics.Reset();
         Statics.SettingsState = new SettingsState();
         shown.Clear();
+        shownLabels = "";
         GameAssets.Load();
         Scenes.Register();
         SceneManager.LoadScene(Scenes.First);
@@ -82,7 +85,11 @@ public static class Session
     public static string Screen()
     {
         var text = new StringBuilder();
-        var shows = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c is Text || c is TMP_Text || c is Toggle || c is Dropdown);
+        var shows = UnityEngine.Object.FindObjectsOfType<Component>()
+            .Where(c => (c is Text || c is TMP_Text || c is Toggle || c is Dropdown || c is Inventory) && !Hidden(c.transform)).ToList();
+        // What went out of sight is printed again when it comes back.
+        foreach (var gone in shown.Keys.Except(shows).ToList())
+            shown.Remove(gone);
         foreach (var c in shows)
         {
             var value = Shows(c);
@@ -91,6 +98,10 @@ public static class Session
                 text.AppendLine(c.name + ": " + value.Replace("\n", "\n    "));
             shown[c] = value;
         }
+        var labels = string.Join("\n", GUI.Labels);
+        if (labels != shownLabels && labels != "")
+            text.AppendLine("gui: " + labels.Replace("\n", "\n    "));
+        shownLabels = labels;
         text.AppendLine("buttons: " + string.Join(", ", Clickables().Select(s => s.name).Distinct()));
         return text.ToString();
     }
@@ -104,8 +115,22 @@ public static class Session
             return tmp.text ?? "";
         if (c is Toggle toggle)
             return toggle.isOn ? "on" : "off";
+        if (c is Inventory inventory)
+            return string.Join(", ", inventory.Content.OfType<BoItem>().Select(i => i.LocalizedItemName));
         var dropdown = (Dropdown)c;
         return dropdown.options.Count > 0 ? dropdown.options[dropdown.value].text : "";
+    }
+
+    /// <summary>Under a CanvasGroup faded out to nothing: nothing of it is seen.</summary>
+    private static bool Hidden(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            var group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha == 0)
+                return true;
+        }
+        return false;
     }
 
     private static IEnumerable<Selectable> Clickables()

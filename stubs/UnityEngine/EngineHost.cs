@@ -83,6 +83,7 @@ namespace UnityEngine
         private static void Gui()
         {
             var guis = Behaviours(b => b.live && Object.Message(b.GetType(), "OnGUI") != null);
+            GUI.Labels.Clear();
             var events = new List<Event> { new Event(EventType.Layout, KeyCode.None) };
             foreach (var key in keys) events.AddRange(new[] { new Event(EventType.KeyDown, key), new Event(EventType.KeyUp, key) });
             events.Add(new Event(EventType.Repaint, KeyCode.None));

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not the real engine): the immediate-mode GUI the developer console uses; it draws nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -51,7 +52,13 @@ namespace UnityEngine
 
         public static GUISkin skin => guiSkin ?? (guiSkin = ScriptableObject.CreateInstance<GUISkin>());
 
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        /// <summary>The labels drawn in the latest frame's repaint, for the host to print.</summary>
+        public static readonly List<string> Labels = new List<string>();
+
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            if (Event.current != null && Event.current.type == EventType.Repaint) Labels.Add(text);
+        }
         public static void SetNextControlName(string name) => nextName = name;
         public static void FocusControl(string name) => focused = name;
 
