@@ -292,19 +292,17 @@ public class RegionBasedQueue : IEventQueue
     /// <param name="currentRegion"></param>
     public void LoadState(SerializedQueueState queueState, Region currentRegion)
     {
-        // Lists are rebuilt in boProject.Events order, not saved order; ids not found in the
-        // project are dropped.
-        allExecuted = boProject.Events.Where(x => queueState.AllExecuted.Contains(x.Id)).ToList();
-        allExecutedInRegion = boProject.Events.Where(x => queueState.AllExecutedInRegion.Contains(x.Id)).ToList();
-        executeNowQueue = new Queue<BoEvent>(boProject.Events.Where(x => queueState.ExecuteNowQueue.Contains(x.Id)));
-        priorityEvents = boProject.Events.Where(x => queueState.PriorityEvents.Contains(x.Id)).ToList();
-        randomEvents = boProject.Events.Where(x => queueState.RandomEvents.Contains(x.Id)).ToList();
-        // Recency order is lost on load, so the next Dequeue may drop a different event than
-        // before saving.
-        recentlyExecuted = new Queue<BoEvent>(boProject.Events.Where(x => queueState.RecentlyExecuted.Contains(x.Id)).ToList());
-        regionEvents = boProject.Events.Where(x => queueState.RegionEvents.Contains(x.Id)).ToList();
+        // Lists are rebuilt in their saved order, so recency and queue order survive a load; ids
+        // not found in the project are dropped.
+        allExecuted = queueState.AllExecuted.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
+        allExecutedInRegion = queueState.AllExecutedInRegion.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
+        executeNowQueue = new Queue<BoEvent>(queueState.ExecuteNowQueue.SelectMany(id => boProject.Events.Where(x => x.Id == id)));
+        priorityEvents = queueState.PriorityEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
+        randomEvents = queueState.RandomEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
+        recentlyExecuted = new Queue<BoEvent>(queueState.RecentlyExecuted.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList());
+        regionEvents = queueState.RegionEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
         RegionEventsExecutedCount = queueState.RegionEventsExecutedCount;
-        triggeredEvents = boProject.Events.Where(x => queueState.TriggeredEvents.Contains(x.Id)).ToList();
+        triggeredEvents = queueState.TriggeredEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
         usedEvents = queueState.UsedEvents;
         // Adds onto the existing dictionary, so a key already present throws; First throws if a
         // saved id is no longer in the project.
