@@ -105,11 +105,10 @@ public class TravelManager : ManagerBase<TravelManager>
 
     public void SetTime(int hour)
     {
-        // Going back in the clock wraps to the next day; the wrap uses 23, so from 20:00 to 6:00
-        // it adds 9 hours, not 10.
+        // Going back in the clock wraps to the next day: from 20:00 to 6:00 it adds 10 hours.
         var minsToAdd = (hour - currentTimeOfTheDay.Hour) * 60;
         if (minsToAdd < 0)
-            minsToAdd = ((23 - currentTimeOfTheDay.Hour) + hour) * 60;
+            minsToAdd = ((24 - currentTimeOfTheDay.Hour) + hour) * 60;
 
         destinationTimeOfTheDay = currentTimeOfTheDay.AddMinutes(minsToAdd);
         if (!cycleIsRunning)
