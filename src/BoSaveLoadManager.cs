@@ -132,11 +132,16 @@ public class BoSaveLoadManager : MonoSingleton<BoSaveLoadManager>
     }
 
     /// <summary>
-    /// The saved settings apply from the start, before the options screen has run.
+    /// The game's first save manager reads the files afresh; the saved settings apply from the
+    /// start, before the options screen has run.
     /// </summary>
     protected override void Awake()
     {
         base.Awake();
+        if (Instance == this)
+        {
+            folder = null;
+        }
         Statics.SettingsState = LoadSettingsState() ?? Statics.SettingsState;
         Statics.SettingsState.RefreshGlobalAudioLevel();
     }

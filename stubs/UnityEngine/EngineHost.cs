@@ -160,6 +160,7 @@ namespace UnityEngine
             Random.InitState(Environment.TickCount);
             GUI.Clear();
             Cursor.visible = true;
+            AudioListener.volume = 1f;
         }
     }
 }
