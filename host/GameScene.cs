@@ -126,6 +126,9 @@ public static class GameScene
         travel.RandomBackgroundStuff = Kit.Obj("birdsAndClouds", l);
         Kit.Add<Animator>(travel.RandomBackgroundStuff);
         travel.StartingTimeOfTheDay = 8;
+        // What one travel loop costs each member.
+        travel.FoodPerLoop = -2;
+        travel.EnergyPerLoop = -2;
         Kit.Set(travel, "travelAudioClips", Sounds);
         Kit.Set(weather, "weatherAnimator", Kit.Add<Animator>(Kit.Obj("weather", l)));
         Kit.Set(weather, "audioManager", audio);
