@@ -8,17 +8,6 @@ namespace Game.Tests
     /// <summary>Jobs around the run: menu, options, intro, selection, save and continue, pause.</summary>
     public class MenuJobsTests
     {
-        /// <summary>The last value printed for an object, or null.</summary>
-        private static string Shown(string screen, string name)
-        {
-            return screen.Split('\n').Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).LastOrDefault();
-        }
-
-        private static string[] Buttons(string screen)
-        {
-            return Shown(screen, "buttons").Split(", ");
-        }
-
         [Fact]
         public void Menu_LogoGivesWayToMenu_ContinueOnlyWithASave_NewGameClearsItAndOpensTheIntro()
         {
@@ -26,16 +15,16 @@ namespace Game.Tests
             var logo = Session.Start(folder);
             Assert.Contains("logo: [logo]", logo);
             Assert.DoesNotContain("newGame", logo);
-            Assert.Equal(new[] { "newGame", "credits", "options", "exit" }, Buttons(Play.Do("wait 2")));
+            Assert.Equal(new[] { "newGame", "credits", "options", "exit" }, Play.Buttons(Play.Do("wait 2")));
 
             // Quitting in the intro keeps the run and its slide.
             Play.Do("click newGame", "key Space", "key Space", "quit");
-            Assert.Contains("continue", Buttons(Play.Menu(folder)));
+            Assert.Contains("continue", Play.Buttons(Play.Menu(folder)));
 
             var intro = Play.Do("click newGame");
 
             Assert.False(BoSaveLoadManager.Instance.SaveExists());
-            Assert.Equal("The blackout came without warning.", Shown(intro, "introText"));
+            Assert.Equal("The blackout came without warning.", Play.Shown(intro, "introText"));
         }
 
         [Fact]
@@ -44,8 +33,8 @@ namespace Game.Tests
             var folder = Play.Folder();
             Play.Menu(folder);
             var options = Play.Do("click options");
-            Assert.Equal("EASY", Shown(options, "difficulty"));
-            Assert.Equal("100%", Shown(options, "volumeText"));
+            Assert.Equal("EASY", Play.Shown(options, "difficulty"));
+            Assert.Equal("100%", Play.Shown(options, "volumeText"));
 
             Play.Do("click difficultyDown", "click volumeUp");
             Assert.Equal(1f, AudioListener.volume);
@@ -58,10 +47,10 @@ namespace Game.Tests
             Play.Menu(folder);
             var again = Play.Do("click options");
 
-            Assert.Equal("HARD", Shown(again, "difficulty"));
-            Assert.Equal("90%", Shown(again, "volumeText"));
-            Assert.Equal("on", Shown(again, "mute"));
-            Assert.Equal("on", Shown(again, "disableCombatTimer"));
+            Assert.Equal("HARD", Play.Shown(again, "difficulty"));
+            Assert.Equal("90%", Play.Shown(again, "volumeText"));
+            Assert.Equal("on", Play.Shown(again, "mute"));
+            Assert.Equal("on", Play.Shown(again, "disableCombatTimer"));
             Assert.Equal(DifficultyLevel.Hard, Statics.SettingsState.DifficultyLevel);
             Assert.True(Statics.SettingsState.DisableCombatTimer);
             Play.Do("click mute");
@@ -72,16 +61,16 @@ namespace Game.Tests
         public void Intro_SlidesAdvanceByButtonAndKeys_TheLastOpensTheSelection()
         {
             Play.Menu();
-            Assert.Equal("The blackout came without warning.", Shown(Play.Do("click newGame"), "introText"));
+            Assert.Equal("The blackout came without warning.", Play.Shown(Play.Do("click newGame"), "introText"));
 
-            Assert.Equal("Then the fires started.", Shown(Play.Do("key Space"), "introText"));
-            Assert.Equal("The city fell within days.", Shown(Play.Do("key RightArrow"), "introText"));
-            Assert.Equal("A few of us stayed together.", Shown(Play.Do("click next"), "introText"));
-            Assert.Equal("Now we have to get out.", Shown(Play.Do("key D"), "introText"));
+            Assert.Equal("Then the fires started.", Play.Shown(Play.Do("key Space"), "introText"));
+            Assert.Equal("The city fell within days.", Play.Shown(Play.Do("key RightArrow"), "introText"));
+            Assert.Equal("A few of us stayed together.", Play.Shown(Play.Do("click next"), "introText"));
+            Assert.Equal("Now we have to get out.", Play.Shown(Play.Do("key D"), "introText"));
             var select = Play.Do("click clickAnywhere");
 
-            Assert.Equal("Sara", Shown(select, "characterName"));
-            Assert.Contains("select", Buttons(select));
+            Assert.Equal("Sara", Play.Shown(select, "characterName"));
+            Assert.Contains("select", Play.Buttons(select));
         }
 
         [Fact]
@@ -92,8 +81,8 @@ namespace Game.Tests
             Play.Do("click newGame", "key Space", "key Space", "quit");
             Play.Menu(folder);
 
-            Assert.Equal("The city fell within days.", Shown(Play.Do("click continue"), "introText"));
-            Assert.Equal("Sara", Shown(Play.Do("key Escape"), "characterName"));
+            Assert.Equal("The city fell within days.", Play.Shown(Play.Do("click continue"), "introText"));
+            Assert.Equal("Sara", Play.Shown(Play.Do("key Escape"), "characterName"));
         }
 
         [Fact]
@@ -103,20 +92,20 @@ namespace Game.Tests
             Play.Do("click newGame", "key Escape");
 
             var lucy = Play.Do("click previous");
-            Assert.Equal("Lucy", Shown(lucy, "characterName"));
-            Assert.DoesNotContain("select", Buttons(lucy));
-            Assert.Null(Shown(Play.Do("key Space"), "card"));
-            Assert.Equal("Unlock this character first.", Shown(Play.Do("hover select"), "tooltipText"));
-            Assert.Equal("Sara", Shown(Play.Do("leave select", "click next"), "characterName"));
+            Assert.Equal("Lucy", Play.Shown(lucy, "characterName"));
+            Assert.DoesNotContain("select", Play.Buttons(lucy));
+            Assert.Null(Play.Shown(Play.Do("key Space"), "card"));
+            Assert.Equal("Unlock this character first.", Play.Shown(Play.Do("hover select"), "tooltipText"));
+            Assert.Equal("Sara", Play.Shown(Play.Do("leave select", "click next"), "characterName"));
             var ann = Play.Do("click slot_ann");
-            Assert.Equal("Ann", Shown(ann, "characterName"));
-            Assert.DoesNotContain("select", Buttons(ann));
-            Assert.Equal("Ann cannot lead the group.", Shown(Play.Do("hover select"), "tooltipText"));
+            Assert.Equal("Ann", Play.Shown(ann, "characterName"));
+            Assert.DoesNotContain("select", Play.Buttons(ann));
+            Assert.Equal("Ann cannot lead the group.", Play.Shown(Play.Do("hover select"), "tooltipText"));
 
             var game = Play.Do("leave select", "click slot_mike", "click select");
 
             Assert.Equal(new[] { "mike", "sara", "bob" }, Statics.CharactersRotation.Select(c => c.CharacterName));
-            Assert.Contains("Mike leads the group", Shown(game, "card"));
+            Assert.Contains("Mike leads the group", Play.Shown(game, "card"));
         }
 
         [Fact]
@@ -131,8 +120,8 @@ namespace Game.Tests
             var lucy = Play.Do("click newGame", "key Escape", "click slot_lucy");
 
             Assert.Equal(DifficultyLevel.Normal, BoSaveLoadManager.Instance.LoadSettingsState().DifficultyLevel);
-            Assert.Equal("Lucy", Shown(lucy, "characterName"));
-            Assert.Contains("select", Buttons(lucy));
+            Assert.Equal("Lucy", Play.Shown(lucy, "characterName"));
+            Assert.Contains("select", Play.Buttons(lucy));
             Play.Do("click select");
             Assert.Equal("lucy", Statics.CharactersRotation[0].CharacterName);
         }
@@ -145,8 +134,8 @@ namespace Game.Tests
             // Rubble (+2 food), shop left, radio to the stash (+1 of three resources), night: keep walking (stamina).
             var played = Play.Do("click newGame", "key Escape", "click select", "click choice1", "click choice1",
                 "click choice2", "click choice1", "click choice1", "click choice2");
-            var card = Shown(played, "card");
-            var choices = Shown(played, "choice1") + "|" + Shown(played, "choice2");
+            var card = Play.Shown(played, "card");
+            var choices = Play.Shown(played, "choice1") + "|" + Play.Shown(played, "choice2");
             var turns = Statics.EventsExecuted;
             var party = JsonConvert.SerializeObject(Statics.CharactersRotation.Select(c => c.GetSerializableCharacter()));
             var queue = JsonConvert.SerializeObject(BoRegionBasedEventQueueEx.Instance.GetQueueState());
@@ -156,9 +145,9 @@ namespace Game.Tests
             Play.Menu(folder);
             var resumed = Play.Do("click continue");
 
-            Assert.Equal(card, Shown(resumed, "card"));
-            Assert.Equal(choices, Shown(resumed, "choice1") + "|" + Shown(resumed, "choice2"));
-            Assert.Equal(new[] { "1", "3", "1", "0" }, new[] { "medicine", "food", "energyDrinks", "moraleBoosters" }.Select(r => Shown(resumed, r)));
+            Assert.Equal(card, Play.Shown(resumed, "card"));
+            Assert.Equal(choices, Play.Shown(resumed, "choice1") + "|" + Play.Shown(resumed, "choice2"));
+            Assert.Equal(new[] { "1", "3", "1", "0" }, new[] { "medicine", "food", "energyDrinks", "moraleBoosters" }.Select(r => Play.Shown(resumed, r)));
             Assert.Equal(party, JsonConvert.SerializeObject(Statics.CharactersRotation.Select(c => c.GetSerializableCharacter())));
             Assert.True(turns > 1);
             Assert.Equal(turns, Statics.EventsExecuted);
@@ -171,16 +160,16 @@ namespace Game.Tests
             Play.NewGame();
 
             var paused = Play.Do("key Escape");
-            Assert.Equal("Paused", Shown(paused, "paused"));
+            Assert.Equal("Paused", Play.Shown(paused, "paused"));
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(GameState.PauseAndOptions, Statics.GameState);
-            Assert.DoesNotContain("resume", Buttons(Play.Do("key Escape")));
+            Assert.DoesNotContain("resume", Play.Buttons(Play.Do("key Escape")));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(GameState.Game, Statics.GameState);
 
-            Assert.DoesNotContain("resume", Buttons(Play.Do("key Escape", "click options")));
-            Assert.Contains("resume", Buttons(Play.Do("key Escape")));
-            Assert.Contains("choice1", Buttons(Play.Do("click resume")));
+            Assert.DoesNotContain("resume", Play.Buttons(Play.Do("key Escape", "click options")));
+            Assert.Contains("resume", Play.Buttons(Play.Do("key Escape")));
+            Assert.Contains("choice1", Play.Buttons(Play.Do("click resume")));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(GameState.Game, Statics.GameState);
         }

@@ -6,11 +6,6 @@ namespace Game.Tests
     /// <summary>Rules of the party: stat modifiers and difficulty, deaths, loyalty quests, buffs.</summary>
     public class PartyRulesTests
     {
-        private static Character Member(string name)
-        {
-            return CharactersContainer.Instance.GetCharacters().Single(x => x.CharacterName == name);
-        }
-
         private static SerializedQueueState Queue()
         {
             return BoRegionBasedEventQueueEx.Instance.GetQueueState();
@@ -32,13 +27,13 @@ namespace Game.Tests
             GameAssets.Items.Single(x => x.ItemID == "medkit").Effects[0].StatModifier =
                 new StatModifier { StatName = "health", DeltaInfluence = DeltaInfluence.Addition, Value = 5 };
             TemporaryStaticGameActions.Do("addItem medkit");
-            Member("sara").Health.Value = Member("bob").Health.Value = 50;
+            Play.Member("sara").Health.Value = Play.Member("bob").Health.Value = 50;
             Statics.SettingsState.DifficultyLevel = difficulty;
 
             TemporaryStaticGameActions.Do("ms hp all " + change);
 
-            Assert.Equal(50 + saraChange, Member("sara").Health.Value, 3);
-            Assert.Equal(50 + bobChange, Member("bob").Health.Value, 3);
+            Assert.Equal(50 + saraChange, Play.Member("sara").Health.Value, 3);
+            Assert.Equal(50 + bobChange, Play.Member("bob").Health.Value, 3);
         }
 
         [Fact]
@@ -48,8 +43,8 @@ namespace Game.Tests
 
             TemporaryStaticGameActions.Do("ms stamina char3 -999\nms morale bob -999\nms stamina mike 50");
 
-            Assert.True(Member("mike").IsDead());
-            Assert.Equal(0, Member("mike").Stamina.Value);        // the dead do not come back
+            Assert.True(Play.Member("mike").IsDead());
+            Assert.Equal(0, Play.Member("mike").Stamina.Value);        // the dead do not come back
             Assert.Equal(new[] { "death_stamina", "death_morale" }, Queue().ExecuteNowQueue);
             Assert.Equal(GameState.Game, Statics.GameState);
 
@@ -79,8 +74,8 @@ namespace Game.Tests
         public void Buffs_TickOnceATurnForEachMemberThenGo_ANewOneOnTheSameStatReplacesTheOld()
         {
             Play.NewGame();
-            var bob = Member("bob");
-            var mike = Member("mike");
+            var bob = Play.Member("bob");
+            var mike = Play.Member("mike");
             bob.Health.Value = mike.Health.Value = 50;
             TemporaryStaticGameActions.Do("ap health all 5 2");
 

@@ -36,4 +36,22 @@ public static class Play
     {
         return string.Concat(lines.Select(Session.Do));
     }
+
+    /// <summary>The last value printed for an object, or null.</summary>
+    public static string Shown(string screen, string name)
+    {
+        return screen.Split('\n').Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).LastOrDefault();
+    }
+
+    /// <summary>The buttons of the last "buttons:" line.</summary>
+    public static string[] Buttons(string screen)
+    {
+        return Shown(screen, "buttons").Split(", ");
+    }
+
+    /// <summary>The party member of that name.</summary>
+    public static Character Member(string name)
+    {
+        return ManagerBase<CharactersContainer>.Instance.GetCharacters().Single(x => x.CharacterName == name);
+    }
 }

@@ -17,19 +17,9 @@ namespace Game.Tests
     {
         private static readonly string[] Spots = { "fridge", "cupboard", "sink", "wardrobe", "bed", "nightstand", "cabinet", "bathtub", "laundry" };
 
-        private static List<string> Buttons(string screen)
-        {
-            return screen.Split('\n').Last(x => x.StartsWith("buttons:")).Substring(8).Split(',').Select(x => x.Trim()).ToList();
-        }
-
         private static bool Shown(string name)
         {
             return Object.FindObjectsOfType<Component>().Any(x => x.name == name);
-        }
-
-        private static Character Member(string name)
-        {
-            return ManagerBase<CharactersContainer>.Instance.GetCharacters().First(x => x.CharacterName == name);
         }
 
         private static float Danger()
@@ -52,7 +42,7 @@ namespace Game.Tests
             TemporaryStaticGameActions.Do("testEvent city_search");
             Session.Do("wait 1");
 
-            var house = Buttons(Play.Do("click choice1"));
+            var house = Play.Buttons(Play.Do("click choice1"));
             Assert.Contains("exitHouse", house);
             Assert.DoesNotContain(house, x => x.StartsWith("choice"));
             // two rooms of two search spots behind their doors, and an empty room
@@ -63,21 +53,21 @@ namespace Game.Tests
 
             var doorEvent = Play.Do("click " + doors[0]);
             Assert.Contains("miniCard: The door is locked.", doorEvent);
-            Assert.DoesNotContain("miniChoice2", Buttons(doorEvent));
-            var opened = Buttons(Play.Do("click miniChoice1"));
+            Assert.DoesNotContain("miniChoice2", Play.Buttons(doorEvent));
+            var opened = Play.Buttons(Play.Do("click miniChoice1"));
             Assert.DoesNotContain(doors[0], opened);
             Assert.DoesNotContain("miniChoice1", opened);
-            Assert.True(Member("sara").Health.Value < 100);
+            Assert.True(Play.Member("sara").Health.Value < 100);
 
             var reward = Play.Do("click " + spots[0]);
             Assert.Matches("miniCard: (A tin of beans in the cupboard|A first-aid kit under the sink)", reward);
-            Assert.DoesNotContain(spots[0], Buttons(Play.Do("click miniChoice1")));
+            Assert.DoesNotContain(spots[0], Play.Buttons(Play.Do("click miniChoice1")));
             Assert.True(ManagerBase<BoResourcesManager>.Instance.HasResource("satiety", 2) || ManagerBase<CharactersContainer>.Instance.IsItemEquipped("medkit"));
 
             var street = Play.Do("click exitHouse");
             Assert.Contains("card: You slip back out into the street.", street);
-            Assert.DoesNotContain("exitHouse", Buttons(street));
-            Assert.Contains("choice1", Buttons(street));
+            Assert.DoesNotContain("exitHouse", Play.Buttons(street));
+            Assert.Contains("choice1", Play.Buttons(street));
         }
 
         [Fact]
@@ -85,9 +75,9 @@ namespace Game.Tests
         {
             LockedHouses();
             TemporaryStaticGameActions.Do("addItem crowbar\nstartSearch house 2 2");
-            var doors = Buttons(Session.Do("wait 1")).Where(x => x.StartsWith("door")).ToList();
+            var doors = Play.Buttons(Session.Do("wait 1")).Where(x => x.StartsWith("door")).ToList();
 
-            Assert.Contains(doors[0], Buttons(Play.Do("click " + doors[0], "click miniChoice3")));
+            Assert.Contains(doors[0], Play.Buttons(Play.Do("click " + doors[0], "click miniChoice3")));
             Assert.Equal(0, Danger());
             Play.Do("click " + doors[0], "click miniChoice1");
             Assert.Equal(0.15f * 2, Danger(), 4);
@@ -97,10 +87,10 @@ namespace Game.Tests
             // a door shut but not locked opens at once, without an event
             ManagerBase<SearchManager>.Instance.LockedDoorChance = 0;
             TemporaryStaticGameActions.Do("startSearch house 2 2");
-            doors = Buttons(Session.Do("wait 3")).Where(x => x.StartsWith("door")).ToList();
+            doors = Play.Buttons(Session.Do("wait 3")).Where(x => x.StartsWith("door")).ToList();
             var opened = Play.Do("click " + doors[0]);
             Assert.DoesNotContain("miniCard", opened);
-            Assert.DoesNotContain(doors[0], Buttons(opened));
+            Assert.DoesNotContain(doors[0], Play.Buttons(opened));
             Assert.Equal(0.15f, Danger(), 4);
         }
 
@@ -110,7 +100,7 @@ namespace Game.Tests
             LockedHouses();
             Statics.SettingsState.DisableCombatTimer = true;
             TemporaryStaticGameActions.Do("startSearch house 3 2");
-            var house = Buttons(Session.Do("wait 1"));
+            var house = Play.Buttons(Session.Do("wait 1"));
             var doors = house.Where(x => x.StartsWith("door")).ToList();
 
             // two forced doors at 20 a step make 80, from where the danger rises by itself
@@ -120,11 +110,11 @@ namespace Game.Tests
             Assert.Contains("combat: COMBAT!", fight);
 
             Assert.DoesNotContain("miniCard", Play.Do("click " + house.First(Spots.Contains)));
-            var stay = Buttons(Play.Do("click exitHouse"));
+            var stay = Play.Buttons(Play.Do("click exitHouse"));
             Assert.Contains("miniChoice2", stay);
             Assert.DoesNotContain("exitHouse", stay);
 
-            var street = Buttons(Play.Do("click miniChoice2"));
+            var street = Play.Buttons(Play.Do("click miniChoice2"));
             Assert.DoesNotContain(street, x => Spots.Contains(x) || x.StartsWith("mini"));
             Assert.Contains("choice1", street);
             Assert.False(Shown("combat"));
@@ -138,13 +128,13 @@ namespace Game.Tests
             travel.DefaultTravelDistance = 20000;
             var start = travel.GetCurrentTime();
 
-            var road = Buttons(Play.Do("click choice3"));
+            var road = Play.Buttons(Play.Do("click choice3"));
             Assert.DoesNotContain(road, x => x.StartsWith("choice"));
             Assert.False(Shown("card"));
 
             var arrived = Play.Do("wait 20");
             Assert.Contains("card: ", arrived);
-            Assert.Contains("choice1", Buttons(arrived));
+            Assert.Contains("choice1", Play.Buttons(arrived));
             Assert.Equal(20, Statics.DistanceInKm, 3);
             Assert.True(travel.GetCurrentTime() - start >= TimeSpan.FromHours(4));
             Assert.All(ManagerBase<CharactersContainer>.Instance.GetCharacters(), x => Assert.True(x.Stamina.Value < 100 && x.Satiety.Value < 100, x.CharacterName));
@@ -174,7 +164,7 @@ namespace Game.Tests
 
             var camp = Play.Do("click choice1");
             Assert.Contains("campfire: The party sits around a campfire.", camp);
-            Assert.DoesNotContain(Buttons(camp), x => x.StartsWith("choice"));
+            Assert.DoesNotContain(Play.Buttons(camp), x => x.StartsWith("choice"));
             Assert.False(Shown("landscape"));
             Assert.True(ManagerBase<CutscenesManager>.Instance.IsInCampCutscene());
             Assert.Contains("card: The fire crackles. The night is quiet.", Play.Do("click sitByTheFire"));
@@ -194,16 +184,16 @@ namespace Game.Tests
 
             // the medkit adds half of every health change of its carrier
             TemporaryStaticGameActions.Do("ms health all -40");
-            Assert.Equal(100 - 1.5f * (100 - Member("bob").Health.Value), Member("mike").Health.Value, 3);
+            Assert.Equal(100 - 1.5f * (100 - Play.Member("bob").Health.Value), Play.Member("mike").Health.Value, 3);
 
             TemporaryStaticGameActions.Do("testEvent forest_river");
             Play.Do("wait 1", "click choice1");
-            var mike = Member("mike").Health.Value;
-            var bob = Member("bob").Health.Value;
+            var mike = Play.Member("mike").Health.Value;
+            var bob = Play.Member("bob").Health.Value;
             var used = Play.Do("click choice1");
             Assert.Contains("mikeInventory: \n", used);
             Assert.False(ManagerBase<CharactersContainer>.Instance.IsItemEquipped("medkit"));
-            Assert.Equal(Member("bob").Health.Value - bob, Member("mike").Health.Value - mike, 3);
+            Assert.Equal(Play.Member("bob").Health.Value - bob, Play.Member("mike").Health.Value - mike, 3);
         }
 
         [Fact]
