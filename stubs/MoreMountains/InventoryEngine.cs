@@ -62,7 +62,6 @@ namespace MoreMountains.InventoryEngine
                 }
                 return slotContainer;
             }
-            protected set { slotContainer = value; }
         }
 
         public Inventory TargetInventory => FindObjectsOfType<Inventory>().FirstOrDefault(x => x.name == TargetInventoryName);

@@ -10,7 +10,6 @@ namespace UnityEngine
         public Transform transform => go?.transform;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
         internal virtual void Kill()
@@ -35,7 +34,5 @@ namespace UnityEngine
                 (this as MonoBehaviour)?.Refresh();
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
     }
 }

@@ -4,9 +4,7 @@ using System.Collections;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -29,7 +27,7 @@ namespace UnityEngine
     /// WaitForSeconds scaled game time, a CustomYieldInstruction until keepWaiting is false, a yielded
     /// IEnumerator runs as its own coroutine and is waited for, as is a yielded Coroutine.
     /// </summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;

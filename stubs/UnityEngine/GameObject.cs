@@ -11,8 +11,6 @@ namespace UnityEngine
         internal bool self = true;
         internal bool keep;
 
-        public GameObject() : this("New Game Object") { }
-
         /// <summary>Naming RectTransform among the components gives the object a RectTransform, as in Unity.</summary>
         public GameObject(string name, params Type[] components)
         {
@@ -66,7 +64,7 @@ namespace UnityEngine
         private RectTransform ToRect()
         {
             var old = transform;
-            var rect = new RectTransform { go = this, localPosition = old.localPosition, localScale = old.localScale, rotation = old.rotation };
+            var rect = new RectTransform { go = this, localPosition = old.localPosition, localScale = old.localScale };
             rect.parentT = old.parentT;
             rect.children.AddRange(old.children);
             foreach (var child in old.children) child.parentT = rect;

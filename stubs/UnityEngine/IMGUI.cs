@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum EventType { KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { LowerLeft = 6 }
 
     /// <summary>The event OnGUI is handling (null outside OnGUI).</summary>
     public sealed class Event
@@ -42,7 +42,7 @@ namespace UnityEngine
 
     public sealed class GUISkin : ScriptableObject
     {
-        public GUIStyle textArea { get; set; } = new GUIStyle();
+        public GUIStyle textArea { get; } = new GUIStyle();
     }
 
     public class GUI

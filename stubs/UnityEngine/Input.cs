@@ -4,15 +4,14 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => EngineHost.keys.Contains(key);
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition => default;
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        None = 0, Return = 13, Escape = 27, Space = 32,
         BackQuote = 96,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        A = 97, D = 100,
+        UpArrow = 273, RightArrow = 275, LeftArrow,
     }
 }

@@ -59,11 +59,6 @@ namespace UnityEngine
             foreach (var c in EngineHost.coroutines.Where(c => c.owner == this && c.routine == routine)) c.done = true;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in EngineHost.coroutines.Where(c => c.owner == this)) c.done = true;
@@ -72,11 +67,9 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = (T)Activator.CreateInstance(typeof(T), true);
             so.Wake();
             return so;
         }

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static bool operator ==(Object x, Object y) => IsNull(x) ? IsNull(y) : !IsNull(y) && ReferenceEquals(x, y);
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object o) => !IsNull(o);
-        public override string ToString() => $"{name} ({GetType().FullName})";
 
         /// <summary>Within a frame the object goes at its end; outside a frame at once.</summary>
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -72,7 +71,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             (T)Serializer.Clone(original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Serializer.Clone(original, parent, true, t => { t.position = position; t.rotation = rotation; });
+            (T)Serializer.Clone(original, parent, true, t => { t.position = position; });
 
         private static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
 

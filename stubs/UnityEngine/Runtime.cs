@@ -7,28 +7,24 @@ namespace UnityEngine
     /// <summary>Moved on by EngineHost.Frame(); scaled time stands still while timeScale is 0.</summary>
     public static class Time
     {
-        internal static double exactTime, exactUnscaled;
+        internal static double exactTime;
 
         public static float time => (float)exactTime;
-        public static float unscaledTime => (float)exactUnscaled;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void Tick(float seconds)
         {
             frameCount++;
-            unscaledDeltaTime = seconds;
             deltaTime = seconds * timeScale;
-            exactUnscaled += seconds;
             exactTime += deltaTime;
         }
 
         internal static void Clear()
         {
-            exactTime = exactUnscaled = 0;
-            deltaTime = unscaledDeltaTime = 0;
+            exactTime = 0;
+            deltaTime = 0;
             timeScale = 1f;
             frameCount = 0;
         }
@@ -47,7 +43,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "persistentData");
-        public static bool isPlaying => true;
 
         /// <summary>Records the request (EngineHost.QuitRequested) and sends OnApplicationQuit.</summary>
         public static void Quit()

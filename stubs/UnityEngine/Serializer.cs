@@ -55,7 +55,6 @@ namespace UnityEngine
             Transform b = go.transform;
             b.localPosition = a.localPosition;
             b.localScale = a.localScale;
-            b.rotation = a.rotation;
             if (a is RectTransform ra) ((RectTransform)b).anchoredPosition = ra.anchoredPosition;
             map[source] = go;
             map[a] = b;

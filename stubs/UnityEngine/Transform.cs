@@ -5,15 +5,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>Position is the parents' positions plus the local one; rotation and scale are only stored.</summary>
+    /// <summary>Position is the parents' positions plus the local one; scale is only stored.</summary>
     public class Transform : Component, IEnumerable
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get; set; }
-        public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion rotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
 
         public Vector3 position
         {
@@ -24,13 +23,7 @@ namespace UnityEngine
         public Transform parent
         {
             get => parentT;
-            set => SetParent(value, true);
         }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {

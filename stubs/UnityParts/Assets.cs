@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object { }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public class Texture : Object
     {
@@ -34,10 +34,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         [SerializeField] private string m_Text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text; }
         public string text => m_Text;
-        public override string ToString() => m_Text;
     }
 
     public class RuntimeAnimatorController : Object { }

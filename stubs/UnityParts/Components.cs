@@ -27,9 +27,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
         public void SetTrigger(string name) => Triggers.Add(name);
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
     }
 
     public sealed class AudioSource : Behaviour

@@ -14,14 +14,12 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private List<Delegate> calls;
         protected List<Delegate> Calls => calls ??= new List<Delegate>();
-        public void RemoveAllListeners() => Calls.Clear();
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Calls.Add(call);
-        public void RemoveListener(UnityAction call) => Calls.Remove(call);
         public void Invoke() { foreach (UnityAction call in Calls.ToArray()) call(); }
     }
 
@@ -29,26 +27,19 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Calls.ToArray()) call(arg0); }
     }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData { }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+    public class PointerEventData { }
 }
 
 namespace UnityEngine.Serialization
 {
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
-        public string oldName { get; }
-    }
+    public class FormerlySerializedAsAttribute : Attribute { }
 }

@@ -20,8 +20,7 @@ namespace UnityEngine
         private static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new UnityFieldsContractResolver() };
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) => JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, settings);
     }
 
     /// <summary>
