@@ -50,7 +50,7 @@ public static class GameAssets
         Items = new List<BoItem>
         {
             Item("crowbar", BoItemEffectType.CombatDamage, "health", DeltaInfluence.Multiplier, 0.5f),
-            Item("medkit", BoItemEffectType.StatModifier, "health", DeltaInfluence.PartAddition, 0.5f),
+            Item("medkit", BoItemEffectType.StatModifier, "health", DeltaInfluence.Multiplier, 0.5f),
         };
 
         Characters = new List<Character>

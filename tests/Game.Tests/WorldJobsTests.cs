@@ -182,9 +182,9 @@ namespace Game.Tests
             TemporaryStaticGameActions.Do("addItem medkit");
             Assert.Contains("mikeInventory: Medkit", Play.Do("click mikePortrait"));
 
-            // the medkit adds half of every health change of its carrier
-            TemporaryStaticGameActions.Do("ms health all -40");
-            Assert.Equal(100 - 1.5f * (100 - Play.Member("bob").Health.Value), Play.Member("mike").Health.Value, 3);
+            // the medkit halves every health change of its carrier
+            TemporaryStaticGameActions.Do("ms health all -80");
+            Assert.Equal(100 - 0.5f * (100 - Play.Member("bob").Health.Value), Play.Member("mike").Health.Value, 3);
 
             TemporaryStaticGameActions.Do("testEvent forest_river");
             Play.Do("wait 1", "click choice1");
