@@ -62,7 +62,7 @@ namespace Game.Tests
 
             TemporaryStaticGameActions.Do("changeSimpleProperty loyalty bob 1\nchangeSimpleProperty loyalty bob 10");
 
-            Assert.Single(Queue().PriorityEvents.Where(x => x == "quest_bob"));
+            Assert.Single(Queue().PriorityEvents, x => x == "quest_bob");
             var quest = BoRegionBasedEventQueueEx.Instance.GetNextEventById("quest_bob");
             TemporaryStaticGameActions.Do("setTurn 16");
             Assert.False(TemporaryStaticGameActions.Check(quest.Conditions));

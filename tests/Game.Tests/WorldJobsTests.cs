@@ -176,6 +176,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Cutscene_ARunSavedInTheCampContinuesInTheCamp()
+        {
+            Play.NewGame();
+            TemporaryStaticGameActions.Do("testEvent camp");
+            Play.Do("wait 1", "click choice1", "key Escape", "click saveAndExit");
+
+            Play.Menu(Application.persistentDataPath);
+            Assert.Contains("campfire: The party sits around a campfire.", Play.Do("click continue"));
+            Assert.True(ManagerBase<CutscenesManager>.Instance.IsInCampCutscene());
+        }
+
+        [Fact]
         public void Items_AddedToTheLeader_ModifyItsStatChanges_UsedUpByDropItem()
         {
             Play.NewGame("mike");
