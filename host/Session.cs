@@ -86,7 +86,7 @@ public static class Session
     {
         var text = new StringBuilder();
         var shows = UnityEngine.Object.FindObjectsOfType<Component>()
-            .Where(c => (c is Text || c is TMP_Text || c is Toggle || c is Dropdown || c is Inventory) && !Hidden(c.transform)).ToList();
+            .Where(c => (c is Text || c is TMP_Text || c is Toggle || c is Dropdown || c is Inventory || c is InventoryInputManager) && !Hidden(c.transform)).ToList();
         // What went out of sight is printed again when it comes back.
         foreach (var gone in shown.Keys.Except(shows).ToList())
             shown.Remove(gone);
@@ -106,7 +106,7 @@ public static class Session
         return text.ToString();
     }
 
-    /// <summary>What a text shows, a toggle's state or a dropdown's caption.</summary>
+    /// <summary>What a text shows, a toggle's state, a dropdown's caption, what an inventory holds, whether the inventories are open.</summary>
     private static string Shows(Component c)
     {
         if (c is Text t)
@@ -115,6 +115,8 @@ public static class Session
             return tmp.text ?? "";
         if (c is Toggle toggle)
             return toggle.isOn ? "on" : "off";
+        if (c is InventoryInputManager inventories)
+            return inventories.IsOpen ? "open" : "closed";
         if (c is Inventory inventory)
             return string.Join(", ", inventory.Content.OfType<BoItem>().Select(i => i.LocalizedItemName));
         var dropdown = (Dropdown)c;
