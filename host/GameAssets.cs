@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -36,8 +35,8 @@ public static class GameAssets
     {
         BlankSprite = Sprite("blank");
         BlankClip = Clip("blank");
-        Story = Text("story.json");
-        Translations = Text("translations.json");
+        Story = Resources.Load<TextAsset>("story");
+        Translations = Resources.Load<TextAsset>("translations");
 
         AudioPlayGroups = new List<AudioPlayGroup> { Group("sample", AudioPlayGroupType.UniqueSample), Group("ambient", AudioPlayGroupType.Ambient) };
 
@@ -70,7 +69,7 @@ public static class GameAssets
         };
         Dialogs[0].RequiredCharacters = new List<string> { "sara", "bob" };
 
-        var rules = JsonConvert.DeserializeObject<Dictionary<string, RegionProperties>>(Text("regions.json").text);
+        var rules = JsonConvert.DeserializeObject<Dictionary<string, RegionProperties>>(Resources.Load<TextAsset>("regions").text);
         Regions = new List<Region> { Region("city", BoEventRegion.Region_1, rules), Region("forest", BoEventRegion.Region_2, rules) };
 
         // Ending prefabs are instantiated by the win scene, so they live in a kept, inactive holder.
@@ -82,11 +81,6 @@ public static class GameAssets
             Ending("ending_forest", 1, false, holder.transform),
         };
         Kit.Activate();
-    }
-
-    private static TextAsset Text(string file)
-    {
-        return new TextAsset(File.ReadAllText(Path.Combine(EngineHost.ResourcesFolder, file))) { name = Path.GetFileNameWithoutExtension(file) };
     }
 
     private static T Asset<T>(string name) where T : ScriptableObject

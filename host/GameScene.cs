@@ -173,7 +173,7 @@ public static class GameScene
         var stats = Kit.Obj("stats", w);
         Kit.Set(characterWindow, "statsPanel", stats);
         var status = Panel("status", stats.transform, "status");
-        Kit.Get<Button>(status, "portraitButton").interactable = false;
+        status.GetComponentsInChildren<Button>(true)[0].interactable = false;
         Kit.Set(characterWindow, "oneCharacterPanel", status);
         Kit.Set(characterWindow, "characterName", Kit.Text("windowName", w));
         Kit.Set(characterWindow, "groupType", Kit.Text("windowGroups", w));
@@ -226,7 +226,7 @@ public static class GameScene
 
     private static string Named(string prefix, string name)
     {
-        return prefix == "" ? name : prefix + char.ToUpper(name[0]) + name.Substring(1);
+        return prefix == "" ? name : prefix + name.CapitalizeFirsLetter();
     }
 
     /// <summary>The card window: both faces of the card, four choices and the lose screen.</summary>
@@ -477,7 +477,7 @@ public class NamedAfterCharacter : MonoBehaviour
         {
             if (part.GetComponent<Text>() != null || part.GetComponent<Selectable>() != null)
             {
-                part.name = character.CharacterName + char.ToUpper(part.name[0]) + part.name.Substring(1);
+                part.name = character.CharacterName + part.name.CapitalizeFirsLetter();
             }
         }
     }

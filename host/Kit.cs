@@ -86,25 +86,6 @@ public static class Kit
         throw new MissingFieldException(target.GetType().Name, field);
     }
 
-    public static T Get<T>(object target, string field)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            var f = type.GetField(field, flags);
-            if (f != null)
-            {
-                return (T)f.GetValue(target);
-            }
-            var p = type.GetProperty(field, flags);
-            if (p != null)
-            {
-                return (T)p.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
     /// <summary>Wakes every object made since the last call whose wanted state is active.</summary>
     public static void Activate()
     {

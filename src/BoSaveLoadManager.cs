@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -165,8 +164,8 @@ public class BoSaveLoadManager : MonoSingleton<BoSaveLoadManager>
         if (folder != Application.persistentDataPath)
         {
             folder = Application.persistentDataPath;
-            saveFile = new ES3File(Path.Combine(folder, "save.es3"));
-            settingsFile = new ES3File(Path.Combine(folder, "settings.es3"));
+            saveFile = new ES3File("save.es3");
+            settingsFile = new ES3File("settings.es3");
         }
     }
 }

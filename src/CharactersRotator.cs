@@ -5,10 +5,10 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Holds the character assets and the party of the run. The party is Statics.CharactersRotation, so
-/// it outlives the scene; each member is a copy of its asset. In the game scene the party is saved
-/// with the run, and a game scene that starts without a party restores it from the save.
+/// it outlives the scene; each member is a copy of its asset. The party is saved with the run, and
+/// a game scene that starts without a party restores it from the save.
 /// </summary>
-public class CharactersRotator : ManagerBase<CharactersRotator>, ISaveableManager
+public class CharactersRotator : SaveableManagerBase<CharactersRotator>
 {
     private const string SaveKey = "charactersRotation";
 
@@ -54,7 +54,7 @@ public class CharactersRotator : ManagerBase<CharactersRotator>, ISaveableManage
         BoSaveLoadManager.Instance.SaveGeneralGameProperties(properties);
     }
 
-    public void Save()
+    public override void Save()
     {
         BoSaveLoadManager.Instance.SaveFile.Save(SaveKey, Characters.Select(x => x.GetSerializableCharacter()).ToList());
     }
@@ -72,22 +72,6 @@ public class CharactersRotator : ManagerBase<CharactersRotator>, ISaveableManage
             Statics.CharactersRotation = BoSaveLoadManager.Instance.SaveFile.Load<List<SerializableCharacter>>(SaveKey)
                 .Select(x => Restore(x, perks))
                 .ToList();
-        }
-    }
-
-    private void OnEnable()
-    {
-        if (InGame)
-        {
-            BoSaveLoadManager.Instance.RegisterSaveableManager(this);
-        }
-    }
-
-    private void OnDisable()
-    {
-        if (InGame)
-        {
-            BoSaveLoadManager.Instance.UnregisterSaveableManager(this);
         }
     }
 

@@ -30,7 +30,7 @@ public class LocalizationManager : ManagerBase<LocalizationManager>
             string tag = "{char" + (i + 1) + "}";
             if (text.Contains(tag))
             {
-                text = text.Replace(tag, ManagerBase<CharactersRotator>.Instance.Characters[i].LocalizedCharacterName);
+                text = text.Replace(tag, Statics.CharactersRotation[i].LocalizedCharacterName);
             }
         }
 

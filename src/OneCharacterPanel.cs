@@ -24,7 +24,8 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
     public GameObject GameObject { get { return gameObject; } }
 
     /// <summary>
-    /// Set once per panel: the panel listens to the character's lines until it is destroyed.
+    /// Set once per panel: the panel listens to the character's stats (a stat at 0 is death) and
+    /// lines until it is destroyed.
     /// </summary>
     public Character Character
     {
@@ -35,6 +36,10 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
             characterName.text = character.LocalizedCharacterName;
             character.OnSay += ShowLine;
             character.OnHit += ShowLine;
+            foreach (var stat in Stats())
+            {
+                stat.OnValueChange += OnStatChange;
+            }
             Refresh();
         }
     }
@@ -44,21 +49,27 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
         portraitButton.onClick.AddListener(OnPortraitClick);
     }
 
-    private void Update()
-    {
-        if (character != null)
-        {
-            Refresh();
-        }
-    }
-
     private void OnDestroy()
     {
         if (character != null)
         {
             character.OnSay -= ShowLine;
             character.OnHit -= ShowLine;
+            foreach (var stat in Stats())
+            {
+                stat.OnValueChange -= OnStatChange;
+            }
         }
+    }
+
+    private ASomeValue[] Stats()
+    {
+        return new ASomeValue[] { character.Health, character.Satiety, character.Stamina, character.Morale };
+    }
+
+    private void OnStatChange(ASomeValue value)
+    {
+        Refresh();
     }
 
     private void Refresh()

@@ -85,9 +85,9 @@ namespace UnityEngine
             if (EngineHost.ResourcesFolder == null) return null;
             foreach (var ext in new[] { ".json", ".txt", ".png", ".jpg", ".wav", ".ogg", ".mp3" })
             {
+                if (EngineHost.resources.TryGetValue(path + ext, out asset) && asset is T cached) return cached;
                 var file = Path.Combine(EngineHost.ResourcesFolder, path + ext);
                 if (!File.Exists(file)) continue;
-                if (EngineHost.resources.TryGetValue(path + ext, out asset) && asset is T cached) return cached;
                 Object loaded = ext == ".json" || ext == ".txt" ? new TextAsset(File.ReadAllText(file))
                     : ext == ".png" || ext == ".jpg" ? new Sprite() : (Object)new AudioClip();
                 loaded.name = Path.GetFileName(path);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ADImportDTOs;
 using UnityEngine;
 using Xunit;
@@ -136,14 +135,11 @@ namespace Game.Tests
         public void EventQueue_ServesUrgentFirstThenTheHighestPriorityWhoseConditionsHold()
         {
             EngineHost.Reset();
-            var go = new GameObject("queue");
-            go.SetActive(false);
-            var queue = go.AddComponent<BlackoutEventQueue>();
-            foreach (var (field, value) in new (string, object)[] { ("gameModel", new TextAsset(JsonUtility.ToJson(Export()))), ("queueId", "main"), ("maxPriority", 2) })
-            {
-                typeof(BlackoutEventQueue).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(queue, value);
-            }
-            go.SetActive(true);
+            var queue = Kit.Add<BlackoutEventQueue>(Kit.Obj("queue"));
+            Kit.Set(queue, "gameModel", new TextAsset(JsonUtility.ToJson(Export())));
+            Kit.Set(queue, "queueId", "main");
+            Kit.Set(queue, "maxPriority", 2);
+            Kit.Activate();
             var served = new List<string>();
             void Next() => served.Add(queue.GetNextEvent().id);
 
