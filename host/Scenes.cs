@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,8 @@ public static class Scenes
         EngineHost.RegisterScene("Select", BuildSelect);
         EngineHost.RegisterScene("Game", GameScene.Build);
         EngineHost.RegisterScene("DebugWin", WinScene.Build);
+        // The project's script execution order: a saved combat resumes once the card and the house are restored.
+        EngineHost.ScriptOrder = new List<System.Type> { typeof(CombatOverlayManager) };
     }
 
     /// <summary>The object "Canvas" with a FadingSceneLoader and its cover, clear at first.</summary>

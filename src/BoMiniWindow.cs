@@ -288,7 +288,7 @@ public class BoMiniWindow : MonoBehaviour, ISaveableManager
 
         #region Private Fields
 
-        private const string CurrentEventSaveKey = "boMiniWindow.currentEvent";
+        public const string CurrentEventSaveKey = "boMiniWindow.currentEvent";
 
         private const string CurrentElementSaveKey = "boMiniWindow.currentElement";
 

@@ -68,7 +68,6 @@ public class BoSaveLoadManager : MonoSingleton<BoSaveLoadManager>
 
         SaveFile.Save("eventsExecuted", Statics.EventsExecuted);
         SaveFile.Save("localEventsExecuted", Statics.LocalEventsExecuted);
-        SaveFile.Save("travelMoveSpeed", Statics.TravelMoveSpeed);
         SaveFile.Save("distanceInKm", Statics.DistanceInKm);
         SaveFile.Save("lastEventTags", Statics.LastEventTags);
         SaveFile.Save("marks", Statics.Marks);
@@ -79,13 +78,16 @@ public class BoSaveLoadManager : MonoSingleton<BoSaveLoadManager>
     }
 
     /// <summary>
-    /// Restores the run state and returns the name of the scene to resume in.
+    /// Restores the run state and returns the name of the scene to resume in. The party in memory
+    /// is forgotten, so the game scene restores it from the save in fresh copies; so is the speed
+    /// of a travel under way, which does not resume.
     /// </summary>
     public string LoadSave()
     {
+        Statics.CharactersRotation = new List<Character>();
+        Statics.TravelMoveSpeed = 0;
         Statics.EventsExecuted = SaveFile.Load<int>("eventsExecuted");
         Statics.LocalEventsExecuted = SaveFile.Load<int>("localEventsExecuted");
-        Statics.TravelMoveSpeed = SaveFile.Load<float>("travelMoveSpeed");
         Statics.DistanceInKm = SaveFile.Load<float>("distanceInKm");
         Statics.LastEventTags = SaveFile.Load<string[]>("lastEventTags");
         Statics.Marks = SaveFile.Load<List<string>>("marks");
@@ -146,11 +148,16 @@ public class BoSaveLoadManager : MonoSingleton<BoSaveLoadManager>
     }
 
     /// <summary>
-    /// Quitting during a run saves it; the menu and a finished run are not saved.
+    /// Quitting during a run saves it; the menu is not saved, and quitting on the win or lose
+    /// screen clears the save, so a finished run is not resumed.
     /// </summary>
     private void OnApplicationQuit()
     {
-        if (Statics.GameState != GameState.WinLoseScreen && RunScenes.Contains(SceneManager.GetActiveScene().name))
+        if (Statics.GameState == GameState.WinLoseScreen)
+        {
+            ClearSave();
+        }
+        else if (RunScenes.Contains(SceneManager.GetActiveScene().name))
         {
             SaveGame();
         }

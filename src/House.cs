@@ -85,7 +85,8 @@ public class House : MonoBehaviour
         SetupNightWindows();
         LoadSearchState(state);
 
-        if (combatEventTriggered)
+        // The mini window resumes the saved card in its Start.
+        if (combatEventTriggered || ManagerBase<BoSaveLoadManager>.Instance.SaveFile.KeyExists(BoMiniWindow.CurrentEventSaveKey))
         {
             GameObject miniWindowObject = ManagerBase<PrefabBank>.Instance.GetPrefabInstance("miniWindow", transform.parent);
             BoMiniWindow miniWindow = miniWindowObject.GetComponent<BoMiniWindow>();

@@ -10,7 +10,8 @@ namespace UnityEngine
     /// <summary>
     /// A frame: time moves on, Start for behaviours not started yet, Update, coroutines, OnGUI (Layout, then a
     /// KeyDown and a KeyUp per pressed key, then Repaint), due and pending destroys, then a pending scene load.
-    /// Objects are visited in creation order, and each one's components in the order they were added.
+    /// Objects are visited in creation order, and each one's components in the order they were added; the
+    /// types of ScriptOrder come after all others.
     /// </summary>
     public static class EngineHost
     {
@@ -30,6 +31,9 @@ namespace UnityEngine
 
         /// <summary>Folder that Resources.Load searches for files.</summary>
         public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        /// <summary>The project's script execution order: behaviours of these types start and update after all others, in this order.</summary>
+        public static List<Type> ScriptOrder { get; set; } = new List<Type>();
 
         /// <summary>True once Application.Quit() was called.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -127,7 +131,8 @@ namespace UnityEngine
         }
 
         internal static List<MonoBehaviour> Behaviours(Func<MonoBehaviour, bool> which) =>
-            objects.ToArray().SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().Where(which).ToList();
+            objects.ToArray().SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().Where(which)
+                .OrderBy(b => ScriptOrder.IndexOf(b.GetType())).ToList();
 
         /// <summary>Sends OnApplicationQuit to the behaviours of active objects (once), those kept by
         /// DontDestroyOnLoad last, so the scene's own objects have stored their state by then.</summary>
@@ -155,6 +160,7 @@ namespace UnityEngine
             pressed.Clear();
             typed = null;
             quitDone = QuitRequested = false;
+            ScriptOrder = new List<Type>();
             SceneManager.Clear();
             Time.Clear();
             Random.InitState(Environment.TickCount);

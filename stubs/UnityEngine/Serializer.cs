@@ -11,7 +11,7 @@ namespace UnityEngine
     /// <summary>
     /// Copies as Unity's serializer does: new objects (field initialisers run), then the serialised fields
     /// (public or [SerializeField], not [NonSerialized], readonly, static, delegates or unsupported types);
-    /// [Serializable] values, arrays and lists deeply; Objects inside the copy remapped, others kept.
+    /// [Serializable] values, arrays and lists deeply (a null list or array as an empty one); Objects inside the copy remapped, others kept.
     /// </summary>
     internal static class Serializer
     {
@@ -80,6 +80,8 @@ namespace UnityEngine
 
         private static object Copy(object value, Type type, Dictionary<Object, Object> map, int depth)
         {
+            if (value == null && (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+                value = type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type); // Unity gives a null list or array an empty one
             if (value == null || type.IsPrimitive || type.IsEnum || value is string) return value;
             if (value is Object o) return map.TryGetValue(o, out var mapped) ? mapped : o;
             if (value is IList list && (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
