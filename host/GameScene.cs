@@ -96,6 +96,7 @@ public static class GameScene
 
         endings.AllEndings = GameAssets.Endings.ToList();
         var winScreen = Kit.Obj("winScreen", c, false);
+        Kit.Cover(winScreen);
         Kit.Set(endings, "winScreen", winScreen);
         Kit.Set(endings, "winText", Kit.Text("winText", winScreen.transform));
         Kit.Set(endings, "fadingSceneLoader", loader);
@@ -153,7 +154,7 @@ public static class GameScene
         var container = Kit.Add<CharactersContainer>(go);
         container.AvailablePerks = GameAssets.Perks;
         container.CharacterPanelSprites = new List<Sprite> { GameAssets.BlankSprite };
-        container.CharacterUIPrefab = Panel("characterPanel", prefabs).gameObject;
+        container.CharacterUIPrefab = Panel("characterPanel", prefabs, prefabs).gameObject;
         Kit.Add<NamedAfterCharacter>(container.CharacterUIPrefab);
         container.CharacterUnlockedClip = GameAssets.BlankClip;
         container.PerkUnlockedClip = GameAssets.BlankClip;
@@ -172,7 +173,7 @@ public static class GameScene
         Kit.Add<NamedAfterCharacter>(window);
         var stats = Kit.Obj("stats", w);
         Kit.Set(characterWindow, "statsPanel", stats);
-        var status = Panel("status", stats.transform, "status");
+        var status = Panel("status", stats.transform, prefabs, "status");
         status.GetComponentsInChildren<Button>(true)[0].interactable = false;
         Kit.Set(characterWindow, "oneCharacterPanel", status);
         Kit.Set(characterWindow, "characterName", Kit.Text("windowName", w));
@@ -189,14 +190,21 @@ public static class GameScene
         Kit.Set(Kit.Add<BuffIcon>(buffIcon.gameObject), "positiveBuffIcon", GameAssets.Sprite("buff"));
         Kit.Set(buffIcon.GetComponent<BuffIcon>(), "negativeBuffIcon", GameAssets.Sprite("debuff"));
         Kit.Set(characterWindow, "buffIconPrefab", buffIcon.gameObject);
-        var inventory = Kit.Add<Inventory>(Kit.Obj("Inventory", w));
-        inventory.Content = new InventoryItem[2];
-        var display = Kit.Add<InventoryDisplay>(Kit.Obj("inventoryDisplay", w));
-        display.TargetInventoryName = "Inventory";
-        Kit.Add<InventorySlot>(Kit.Obj("itemSlot1", display.transform));
-        Kit.Add<InventorySlot>(Kit.Obj("itemSlot2", display.transform));
-        Kit.Set(characterWindow, "inventories", new List<Inventory> { inventory });
-        Kit.Set(characterWindow, "inventoryDisplays", new List<InventoryDisplay> { display });
+        // Two places, each its own one-place inventory shown by its own display and slot.
+        var inventories = new List<Inventory>();
+        var displays = new List<InventoryDisplay>();
+        for (int i = 1; i <= 2; i++)
+        {
+            var inventory = Kit.Add<Inventory>(Kit.Obj("Inventory" + i, w));
+            inventory.Content = new InventoryItem[1];
+            var display = Kit.Add<InventoryDisplay>(Kit.Obj("inventoryDisplay" + i, w));
+            display.TargetInventoryName = "Inventory" + i;
+            Kit.Add<InventorySlot>(Kit.Obj("itemSlot" + i, display.transform));
+            inventories.Add(inventory);
+            displays.Add(display);
+        }
+        Kit.Set(characterWindow, "inventories", inventories);
+        Kit.Set(characterWindow, "inventoryDisplays", displays);
         Kit.Set(characterWindow, "inventoryOpenAudio", GameAssets.Clip("inventoryOpen"));
         Kit.Set(characterWindow, "inventoryCloseAudio", GameAssets.Clip("inventoryClose"));
         Click(Kit.Button("closeWindow", w, null, "Close"), characterWindow, nameof(CharacterWindow.OnClose));
@@ -204,20 +212,31 @@ public static class GameScene
         return container;
     }
 
-    /// <summary>A character's panel: portrait, name, the four stats, the last line and a dead mark.</summary>
-    private static OneCharacterPanel Panel(string name, Transform parent, string prefix = "")
+    /// <summary>
+    /// A character's panel: portrait, name, the four stats, the buffs (shown while the pointer is
+    /// over the portrait), the floating text prefab for its lines and a dead mark.
+    /// </summary>
+    private static OneCharacterPanel Panel(string name, Transform parent, Transform prefabs, string prefix = "")
     {
         var go = Kit.Obj(name, parent);
         var t = go.transform;
         Kit.Add<Image>(go);
         var panel = Kit.Add<OneCharacterPanel>(go);
-        Kit.Set(panel, "portraitButton", Kit.Button(Named(prefix, "portrait"), t));
+        var portrait = Kit.Button(Named(prefix, "portrait"), t);
+        Kit.Set(panel, "portraitButton", portrait);
+        var details = Kit.Add<CanvasGroup>(Kit.Obj(Named(prefix, "details"), t));
+        details.alpha = 0;
+        Kit.Add<ShowOnMouseOver>(portrait.gameObject).Elements = new List<CanvasGroup> { details };
+        Kit.Set(panel, "buffs", Kit.Text(Named(prefix, "buffs"), details.transform));
         Kit.Set(panel, "characterName", Kit.Text(Named(prefix, "name"), t));
         foreach (var stat in new[] { "health", "satiety", "stamina", "morale" })
         {
             Kit.Set(panel, stat, Kit.Text(Named(prefix, stat), t));
         }
-        Kit.Set(panel, "line", Kit.Text(Named(prefix, "says"), t));
+        var says = Kit.Text(Named(prefix, "says"), prefabs);
+        Kit.Add<FloatingTextController>(says.gameObject);
+        Kit.Add<NamedAfterCharacter>(says.gameObject);
+        Kit.Set(panel, "floatingText", says);
         var dead = Kit.Obj(Named(prefix, "deadMark"), t, false);
         Kit.Text(Named(prefix, "dead"), dead.transform, "DEAD");
         Kit.Set(panel, "deadMark", dead);
@@ -251,6 +270,7 @@ public static class GameScene
         Kit.Set(boWindow, "loseScreenAmbients", Ambients);
 
         var lose = Kit.Obj("loseScreen", t, false);
+        Kit.Cover(lose);
         var l = lose.transform;
         Kit.Text("loseTitle", l, "Your journey ends here.");
         boWindow.loseElement = lose;
@@ -306,6 +326,7 @@ public static class GameScene
     {
         var go = Kit.Obj("miniWindow", prefabs);
         var t = go.transform;
+        Kit.Cover(go, "room1", "room2", "room3");
         var mini = Kit.Add<BoMiniWindow>(go);
         Kit.Set(mini, "animator", Kit.Add<Animator>(go));
         Kit.Set(mini, "cardAnimationTime", 0.5f);
@@ -403,6 +424,7 @@ public static class GameScene
         var room = Kit.Add<Room>(go);
         room.Empty = spots.Length == 0;
         room.closedRoomOverlay = Kit.Image(name + "Dark", go.transform);
+        Kit.Cover(room.closedRoomOverlay.gameObject, name);
         foreach (var spot in spots)
         {
             Kit.Button(spot, go.transform, null, "Search the " + spot);
@@ -421,6 +443,7 @@ public static class GameScene
         var go = Kit.Obj("PauseAndOptionsManager", parent);
         var pause = Kit.Add<PauseAndOptionsManager>(go);
         var menu = Kit.Obj("pauseMenu", go.transform, false);
+        Kit.Cover(menu);
         var m = menu.transform;
         Kit.Text("paused", m, "Paused");
         Kit.Set(pause, "resumeButton", Kit.Button("resume", m, pause.HideMenuOverlay, "Resume"));
@@ -463,21 +486,25 @@ public class ChoiceHover : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 }
 
 /// <summary>
-/// Names a character's panel or window parts after the character ("sara" + "Health" gives
-/// "saraHealth"), so each party member's texts and buttons read apart; Inventory objects keep
-/// the names the inventories are found by.
+/// Names a character's panel or window parts, or a floating text made on a panel, after the
+/// character ("sara" + "Health" gives "saraHealth"), so each party member's texts and buttons read
+/// apart; Inventory objects keep the names the inventories are found by.
 /// </summary>
 public class NamedAfterCharacter : MonoBehaviour
 {
     private void Start()
     {
-        var panel = GetComponent<ICharacterPanelController>();
-        var character = panel != null ? panel.Character : GetComponent<CharacterWindow>().Character;
+        var owner = transform;
+        while (owner.GetComponent<ICharacterPanelController>() == null && owner.GetComponent<CharacterWindow>() == null)
+        {
+            owner = owner.parent;
+        }
+        var character = owner.GetComponent<ICharacterPanelController>()?.Character ?? owner.GetComponent<CharacterWindow>().Character;
         foreach (var part in GetComponentsInChildren<Transform>(true))
         {
             if (part.GetComponent<Text>() != null || part.GetComponent<Selectable>() != null)
             {
-                part.name = character.CharacterName + part.name.CapitalizeFirsLetter();
+                part.name = character.CharacterName + part.name.Replace("(Clone)", "").CapitalizeFirsLetter();
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -64,6 +65,12 @@ public static class Kit
         return button;
     }
 
+    /// <summary>Makes the object an overlay that catches the pointer over those objects, or over all when none is named.</summary>
+    public static void Cover(GameObject go, params string[] over)
+    {
+        Add<Cover>(go).Over = over;
+    }
+
     /// <summary>Sets a serialised field (or property) by name, private ones of base classes too.</summary>
     public static void Set(object target, string field, object value)
     {
@@ -119,5 +126,32 @@ public static class Kit
         var array = Array.CreateInstance(element, list.Count);
         list.CopyTo(array, 0);
         return array;
+    }
+}
+
+/// <summary>
+/// An overlay that catches the pointer while it is active, as a raycast target above what it covers:
+/// the buttons below the objects named in Over (a copy matched without "(Clone)"), or below anything
+/// when Over is empty, are neither listed, clicked nor hovered; the overlay's own buttons are.
+/// </summary>
+public class Cover : MonoBehaviour
+{
+    public string[] Over = new string[0];
+
+    public static bool Covered(Transform t)
+    {
+        return FindObjectsOfType<Cover>().Any(c => !Below(t, x => x == c.transform) && (c.Over.Length == 0 || Below(t, x => c.Over.Contains(x.name.Replace("(Clone)", "")))));
+    }
+
+    private static bool Below(Transform t, Func<Transform, bool> which)
+    {
+        for (; t != null; t = t.parent)
+        {
+            if (which(t))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }

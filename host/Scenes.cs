@@ -49,6 +49,11 @@ public static class Scenes
         Kit.Set(gameStart, "showLogoTime", 2f);
         Kit.Text("logo", gameStart.transform, "[logo]");
         Kit.Add<BoSaveLoadManager>(Kit.Obj("BoSaveLoadManager"));
+        // The cursor drawn where the pointer is, kept across every scene.
+        var cursor = Kit.Obj("cursor");
+        Kit.Add<RectTransform>(cursor);
+        Kit.Add<CursorScript>(cursor);
+        Kit.Set(Kit.Add<MultipleScenesObject>(cursor), "sceneNames", new[] { First, "Menu", "Credits", "GameIntro", "Select", "Game", "DebugWin" });
         Kit.Activate();
     }
 
@@ -75,6 +80,7 @@ public static class Scenes
     public static GameObject Options(Transform parent, MenuWindow menu)
     {
         var overlay = Kit.Obj("optionsOverlay", parent, false);
+        Kit.Cover(overlay);
         var o = overlay.transform;
         var options = Kit.Add<OptionsManager>(overlay);
         var difficulty = Kit.Add<Dropdown>(Kit.Obj("difficulty", o));

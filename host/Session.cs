@@ -135,9 +135,10 @@ public static class Session
         return false;
     }
 
+    /// <summary>The active, interactable buttons and toggles that no overlay covers.</summary>
     private static IEnumerable<Selectable> Clickables()
     {
-        return UnityEngine.Object.FindObjectsOfType<Selectable>().Where(s => (s is Button || s is Toggle) && s.IsInteractable());
+        return UnityEngine.Object.FindObjectsOfType<Selectable>().Where(s => (s is Button || s is Toggle) && s.IsInteractable() && !Cover.Covered(s.transform));
     }
 
     private static string Click(string name)
@@ -154,7 +155,7 @@ public static class Session
 
     private static string Point(string name, bool enter)
     {
-        var handlers = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.name == name).ToList();
+        var handlers = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.name == name && !Cover.Covered(b.transform)).ToList();
         foreach (var h in handlers.OfType<IPointerEnterHandler>().Where(h => enter))
             h.OnPointerEnter(new PointerEventData());
         foreach (var h in handlers.OfType<IPointerExitHandler>().Where(h => !enter))

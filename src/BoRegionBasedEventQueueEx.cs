@@ -93,7 +93,7 @@ public class BoRegionBasedEventQueueEx : SaveableManagerBase<BoRegionBasedEventQ
     }
 
     /// <summary>
-    /// Only RegionChanged reloads the queue; other region events are ignored.
+    /// Only LoadRegion reloads the queue; other region events are ignored.
     /// </summary>
     public void OnMMEvent(RegionEvents eventType)
     {

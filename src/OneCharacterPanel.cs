@@ -1,10 +1,11 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows one party member: the name, the four stats, the last line said or cried and a mark once
-/// dead. A click on the portrait raises OnPortraitClickEvent.
+/// Shows one party member: the name, the four stats, the buffs, each line said or cried as a
+/// floating text and a mark once dead. A click on the portrait raises OnPortraitClickEvent.
 /// </summary>
 public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
 {
@@ -13,7 +14,8 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
     [SerializeField] private Text satiety;
     [SerializeField] private Text stamina;
     [SerializeField] private Text morale;
-    [SerializeField] private Text line;
+    [SerializeField] private Text buffs;
+    [SerializeField] private Text floatingText;
     [SerializeField] private GameObject deadMark;
     [SerializeField] private Button portraitButton;
 
@@ -24,8 +26,8 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
     public GameObject GameObject { get { return gameObject; } }
 
     /// <summary>
-    /// Set once per panel: the panel listens to the character's stats (a stat at 0 is death) and
-    /// lines until it is destroyed.
+    /// Set once per panel: the panel listens to the character's stats (a stat at 0 is death), buffs
+    /// and lines until it is destroyed.
     /// </summary>
     public Character Character
     {
@@ -36,6 +38,8 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
             characterName.text = character.LocalizedCharacterName;
             character.OnSay += ShowLine;
             character.OnHit += ShowLine;
+            character.OnBuffRegister += ShowBuffs;
+            character.OnBuffUnregister += ShowBuffs;
             foreach (var stat in Stats())
             {
                 stat.OnValueChange += OnStatChange;
@@ -55,6 +59,8 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
         {
             character.OnSay -= ShowLine;
             character.OnHit -= ShowLine;
+            character.OnBuffRegister -= ShowBuffs;
+            character.OnBuffUnregister -= ShowBuffs;
             foreach (var stat in Stats())
             {
                 stat.OnValueChange -= OnStatChange;
@@ -81,9 +87,17 @@ public class OneCharacterPanel : MonoBehaviour, ICharacterPanelController
         deadMark.SetActive(character.IsDead());
     }
 
+    private void ShowBuffs(BuffBase buff)
+    {
+        buffs.text = string.Join("\n", character.Buffs.Select(x => x.LocalizedTooltipText));
+    }
+
+    /// <summary>
+    /// Each line floats over the panel until its FloatingTextController takes it away.
+    /// </summary>
     private void ShowLine(string text)
     {
-        line.text = text;
+        Instantiate(floatingText, transform).text = text;
     }
 
     private void OnPortraitClick()

@@ -39,7 +39,6 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
-        public static void RegisterResource(string path, Object asset) => resources[path] = asset;
 
         /// <summary>Input.GetKeyDown(key) is true during the next frame, whose OnGUI gets KeyDown then KeyUp.</summary>
         public static void PressKey(KeyCode key) => pressed.Add(key);

@@ -75,17 +75,15 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>
-        /// The asset registered for the path, else a file under EngineHost.ResourcesFolder with that
-        /// extension-less path (.json/.txt: TextAsset, .png/.jpg: blank Sprite, .wav/.ogg/.mp3: blank AudioClip);
+        /// The file under EngineHost.ResourcesFolder with that extension-less path (.json/.txt: TextAsset, .png/.jpg: blank Sprite, .wav/.ogg/.mp3: blank AudioClip);
         /// a file is loaded once. Null when nothing of type T is there.
         /// </summary>
         public static T Load<T>(string path) where T : Object
         {
-            if (EngineHost.resources.TryGetValue(path, out var asset) && asset is T registered) return registered;
             if (EngineHost.ResourcesFolder == null) return null;
             foreach (var ext in new[] { ".json", ".txt", ".png", ".jpg", ".wav", ".ogg", ".mp3" })
             {
-                if (EngineHost.resources.TryGetValue(path + ext, out asset) && asset is T cached) return cached;
+                if (EngineHost.resources.TryGetValue(path + ext, out var asset) && asset is T cached) return cached;
                 var file = Path.Combine(EngineHost.ResourcesFolder, path + ext);
                 if (!File.Exists(file)) continue;
                 Object loaded = ext == ".json" || ext == ".txt" ? new TextAsset(File.ReadAllText(file))

@@ -45,22 +45,24 @@ namespace Game.Tests
             var house = Play.Buttons(Play.Do("click choice1"));
             Assert.Contains("exitHouse", house);
             Assert.DoesNotContain(house, x => x.StartsWith("choice"));
-            // two rooms of two search spots behind their doors, and an empty room
+            // two rooms behind their doors, their spots under the dark of a closed room, and an empty room
             var doors = house.Where(x => x.StartsWith("door")).ToList();
-            var spots = house.Where(Spots.Contains).ToList();
             Assert.Equal(2, doors.Count);
-            Assert.Equal(4, spots.Count);
+            Assert.DoesNotContain(house, Spots.Contains);
 
             var doorEvent = Play.Do("click " + doors[0]);
             Assert.Contains("miniCard: The door is locked.", doorEvent);
             Assert.DoesNotContain("miniChoice2", Play.Buttons(doorEvent));
+            Assert.DoesNotContain(doors[1], Play.Buttons(doorEvent));
             var opened = Play.Buttons(Play.Do("click miniChoice1"));
             Assert.DoesNotContain(doors[0], opened);
             Assert.DoesNotContain("miniChoice1", opened);
             Assert.True(Play.Member("sara").Health.Value < 100);
+            var spots = opened.Where(Spots.Contains).ToList();
+            Assert.Equal(2, spots.Count);
 
             var reward = Play.Do("click " + spots[0]);
-            Assert.Matches("miniCard: (A tin of beans in the cupboard|A first-aid kit under the sink)", reward);
+            Assert.Matches("miniCard: (A tin of beans, still sealed|A first-aid kit, nearly full)", reward);
             Assert.DoesNotContain(spots[0], Play.Buttons(Play.Do("click miniChoice1")));
             Assert.True(ManagerBase<BoResourcesManager>.Instance.HasResource("satiety", 2) || ManagerBase<CharactersContainer>.Instance.IsItemEquipped("medkit"));
 
@@ -104,12 +106,13 @@ namespace Game.Tests
             var doors = house.Where(x => x.StartsWith("door")).ToList();
 
             // two forced doors at 20 a step make 80, from where the danger rises by itself
-            Play.Do("click " + doors[0], "click miniChoice1", "click " + doors[1], "click miniChoice1");
+            Play.Do("click " + doors[0], "click miniChoice1", "click " + doors[1]);
+            var spot = Play.Buttons(Play.Do("click miniChoice1")).First(Spots.Contains);
             var fight = Session.Do("wait 12");
             Assert.Contains("miniCard: Looters burst in!", fight);
             Assert.Contains("combat: COMBAT!", fight);
 
-            Assert.DoesNotContain("miniCard", Play.Do("click " + house.First(Spots.Contains)));
+            Assert.StartsWith("no active, interactable button", Play.Do("click " + spot));
             var stay = Play.Buttons(Play.Do("click exitHouse"));
             Assert.Contains("miniChoice2", stay);
             Assert.DoesNotContain("exitHouse", stay);
@@ -192,7 +195,7 @@ namespace Game.Tests
         {
             Play.NewGame("mike");
             TemporaryStaticGameActions.Do("addItem medkit");
-            Assert.Contains("mikeInventory: Medkit", Play.Do("click mikePortrait"));
+            Assert.Contains("mikeInventory1: Medkit", Play.Do("click mikePortrait"));
 
             // the medkit halves every health change of its carrier
             TemporaryStaticGameActions.Do("ms health all -80");
@@ -203,7 +206,7 @@ namespace Game.Tests
             var mike = Play.Member("mike").Health.Value;
             var bob = Play.Member("bob").Health.Value;
             var used = Play.Do("click choice1");
-            Assert.Contains("mikeInventory: \n", used);
+            Assert.Contains("mikeInventory1: \n", used);
             Assert.False(ManagerBase<CharactersContainer>.Instance.IsItemEquipped("medkit"));
             Assert.Equal(Play.Member("bob").Health.Value - bob, Play.Member("mike").Health.Value - mike, 3);
         }
