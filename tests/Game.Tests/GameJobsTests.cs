@@ -25,6 +25,8 @@ namespace Game.Tests
             var next = Play.Do("click choice1");
             Assert.Equal("2", Play.Shown(next, "food"));
             Assert.Equal("Food! We eat tonight.", Play.Shown(next, "saraSays"));
+            Session.Do("wait 1");
+            Assert.Null(GameObject.Find("saraSays"));       // a line floats a while, then goes
             Assert.NotNull(Play.Shown(next, "card"));
 
             TemporaryStaticGameActions.Do("testEvent city_radio");
@@ -65,8 +67,8 @@ namespace Game.Tests
             var lost = Play.Do("click choice4");      // Walk into the smoke: ms health all -999
             Assert.Equal("DIED OF WOUNDS.", Play.Shown(lost, "loseReason"));
             Assert.Equal(new[] { "DEAD", "DEAD", "DEAD" }, new[] { "sara", "bob", "mike" }.Select(x => Play.Shown(lost, x + "Dead")));
-            Assert.Contains("restart", Play.Buttons(lost));
-            Assert.Contains("backToMenu", Play.Buttons(lost));
+            // the lose screen lies over the card, the camp and the portraits
+            Assert.Equal(new[] { "restart", "backToMenu" }, Play.Buttons(lost));
         }
 
         [Fact]

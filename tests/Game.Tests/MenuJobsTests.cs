@@ -105,6 +105,8 @@ namespace Game.Tests
             var game = Play.Do("leave select", "click slot_mike", "click select");
 
             Assert.Equal(new[] { "mike", "sara", "bob" }, Statics.CharactersRotation.Select(c => c.CharacterName));
+            Assert.Single(Object.FindObjectsOfType<CursorScript>());      // made with the logo, kept across the scenes
+            Assert.False(Cursor.visible);
             Assert.Contains("Mike leads the group", Play.Shown(game, "card"));
         }
 
@@ -161,6 +163,7 @@ namespace Game.Tests
 
             var paused = Play.Do("key Escape");
             Assert.Equal("Paused", Play.Shown(paused, "paused"));
+            Assert.Equal(new[] { "resume", "options", "saveAndExit" }, Play.Buttons(paused));
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(GameState.PauseAndOptions, Statics.GameState);
             Assert.DoesNotContain("resume", Play.Buttons(Play.Do("key Escape")));

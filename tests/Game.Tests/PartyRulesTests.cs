@@ -40,6 +40,7 @@ namespace Game.Tests
         public void AStatAtZeroKills_QueuesItsDeathEvent_TheLastDeathLosesForItsStat()
         {
             Play.NewGame();
+            TemporaryStaticGameActions.Do("addItem crowbar\naddItem medkit");     // both to Sara, one a place
 
             TemporaryStaticGameActions.Do("ms stamina char3 -999\nms morale bob -999\nms stamina mike 50");
 
@@ -51,6 +52,7 @@ namespace Game.Tests
             TemporaryStaticGameActions.Do("ms satiety sara -999");
             Assert.Equal("STARVED TO DEATH.", BoWindow.Instance.reasonLabelele.text);
             Assert.True(BoWindow.Instance.loseElement.activeSelf);
+            Assert.False(CharactersContainer.Instance.IsItemEquipped("crowbar") || CharactersContainer.Instance.IsItemEquipped("medkit"));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Game.Tests
     /// </summary>
     public class WorldJobsTests
     {
-        private static readonly string[] Spots = { "fridge", "cupboard", "sink", "wardrobe", "bed", "nightstand", "cabinet", "bathtub", "laundry" };
+        internal static readonly string[] Spots = { "fridge", "cupboard", "sink", "wardrobe", "bed", "nightstand", "cabinet", "bathtub", "laundry" };
 
         private static bool Shown(string name)
         {
