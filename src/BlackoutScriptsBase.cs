@@ -20,7 +20,7 @@ public static class BlackoutScriptsBase {
         if(string.IsNullOrEmpty(script))
             return;
         // Null input throws on TrimStart before reaching the empty check.
-        TemporaryStaticGameActions.Do(script.ToLower());
+        TemporaryStaticGameActions.Do(script.ToLower(), false);
     }
 
     public static bool Check(string script) {

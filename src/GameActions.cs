@@ -699,9 +699,10 @@ public abstract class GenericGameActions
 
     /// <summary>
     /// Works only for void methods, since GetActionType has no return type; calling a bool command
-    /// here fails in CreateDelegate and is only logged.
+    /// here fails in CreateDelegate and is only logged, or thrown with throwIfCannotRun, as is any
+    /// command that cannot run. An exception from the command itself is only logged.
     /// </summary>
-    public void InvokeByName(string command)
+    public void InvokeByName(string command, bool throwIfCannotRun = false)
     {
         try
         {
@@ -723,7 +724,7 @@ public abstract class GenericGameActions
             var parsedParameters = ParseParameters(description.Arguments.ToArray(), funcTypes);
             methodDelegate.DynamicInvoke(parsedParameters);
         }
-        catch (Exception ex)
+        catch (Exception ex) when (!throwIfCannotRun || ex is TargetInvocationException)
         {
             Debug.LogError($"Failed to invoke command '{command}'");
             Debug.LogException(ex);

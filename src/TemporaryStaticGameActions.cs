@@ -10,11 +10,15 @@ public static class TemporaryStaticGameActions
 {
     private static readonly GameActions gameActions = new GameActions();
 
-    public static void Do(string script)
+    /// <summary>
+    /// Throws on a command that cannot run, so the console shows it; the story's commands pass
+    /// false and only log it.
+    /// </summary>
+    public static void Do(string script, bool throwIfCannotRun = true)
     {
         foreach (var command in Lines(script))
         {
-            gameActions.InvokeByName(command);
+            gameActions.InvokeByName(command, throwIfCannotRun);
         }
     }
 
@@ -30,7 +34,7 @@ public static class TemporaryStaticGameActions
 
         foreach (var command in commands)
         {
-            Do(command);
+            Do(command, false);
         }
     }
 

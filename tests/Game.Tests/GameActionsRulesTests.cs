@@ -22,6 +22,7 @@ namespace Game.Tests
                 return n > 2;
             }
             public int Twice(int n) => 2 * n;
+            public void Fail() => throw new InvalidOperationException();
         }
 
         [Fact]
@@ -48,6 +49,12 @@ namespace Game.Tests
             probe.InvokeByName(command);
 
             Assert.Empty(probe.Got);
+        }
+
+        [Fact]
+        public void InvokeByName_AskedToThrow_StillOnlyLogsACommandThatFailsWhileRunning()
+        {
+            Assert.Null(Record.Exception(() => new Probe().InvokeByName("fail", true)));
         }
 
         [Fact]
@@ -103,6 +110,17 @@ namespace Game.Tests
             Assert.False(TemporaryStaticGameActions.Check("hasMark gate\nhasProperty keys 6"));
             Assert.False(TemporaryStaticGameActions.Check("hasProperty doors 0"));
             Assert.False(TemporaryStaticGameActions.Check("isAfterTurn 13.5"));
+        }
+
+        [Fact]
+        public void StoryCommands_ACommandThatCannotRunIsOnlyLogged_TheOthersRun()
+        {
+            Statics.Reset();
+
+            TemporaryStaticGameActions.Execute(new List<string> { "addMark a\nfoo 1", "ms hp sara", "addMark b" });
+            BlackoutScriptsBase.Execute("ms hp sara ten\naddMark c");
+
+            Assert.Equal(new[] { "a", "b", "c" }, Statics.Marks);
         }
 
         private static Character Hero(string name)

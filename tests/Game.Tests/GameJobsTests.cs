@@ -36,7 +36,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Console_ATypedLineRunsThroughTheStoryCommands()
+        public void Console_ATypedLineRunsThroughTheStoryCommands_AFailingCommandShowsItsErrorAndSkipsTheRest()
         {
             Play.NewGame();
 
@@ -45,6 +45,10 @@ namespace Game.Tests
             Assert.Equal("3", Play.Shown(shown, "food"));
             Assert.Equal("93", Play.Shown(shown, "bobHealth"));    // Easy, the default, takes 30% off a loss
             Assert.Contains("gui: addResource satiety 3\n    ms health bob -10\n", shown);
+
+            var failed = Play.Do("type foo 1|addResource health 3", "key Return");
+            Assert.Contains("    foo 1\n    Command foo 1|addResource health 3 threw an exception\n    Method with name foo not found!\n", failed);
+            Assert.False(ManagerBase<BoResourcesManager>.Instance.HasResource("health", 1));
         }
 
         [Fact]
