@@ -102,9 +102,7 @@ public static class ADImportUtility {
             CreateEvent(element, model, path);
             break;
         default:
-            // The path is not passed on here, so folders below a non-event fragment restart their
-            // path from empty.
-            ProceedContainer(element);
+            ProceedContainer(element, path);
             break;
         }
     }

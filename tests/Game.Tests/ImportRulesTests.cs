@@ -9,7 +9,9 @@ namespace Game.Tests
     /// <summary>
     /// ActionsDesigner import on a small export: event "First" (E1) whose node n1 has four ways out
     /// (to node n2, through hub h1, a jump to the later event "Second" (E2), a jump to the "NULL"
-    /// event), and the queue "main" served by BlackoutEventQueue.
+    /// event), "Second" in folder "Woods" with hub h2 back to its node m1 through m2 or on to
+    /// "NULL", "NULL" with hub h3 jumping to "Second", and the queue "main" served by
+    /// BlackoutEventQueue.
     /// </summary>
     public class ImportRulesTests
     {
@@ -56,22 +58,31 @@ namespace Game.Tests
             end.Properties.InputPins[0].Connections = new[] { To(null, "z") };
             var jumpEnd = Model("Jump", "j1");
             jumpEnd.Properties.Target = "nul";
+            var loop = Model("Hub", "h2", outText: "hasMark key", next: new[] { To("true", "m2"), To("false", "j1") });
+            loop.Properties.Parent = "E2";
+            var hubInNull = Model("Hub", "h3", outText: "hasMark key", next: new[] { To("true", "j2") });
+            hubInNull.Properties.Parent = "nul";
+            var n1 = Model("EventElement", "n1", outText: "addMark picked", next: new[] { To("go on", "n2"), To("by hub", "h1"), To("leave", "j2"), To("quit", "j1") });
+            n1.Properties.PreviewImage.Asset = "pic";
+            var pic = Model("Asset", "pic");
+            pic.AssetRef = "pic.png";
             var flow = new[]
             {
-                e1, hub, jumpOut, jumpEnd, e2, end, Model("EventElement", "z"),
-                Model("EventElement", "n1", outText: "addMark picked", next: new[] { To("go on", "n2"), To("by hub", "h1"), To("leave", "j2"), To("quit", "j1") }),
-                Model("EventElement", "n2", "hasMark key"), Model("EventElement", "m1")
+                e1, hub, jumpOut, jumpEnd, e2, end, n1, loop, hubInNull, Model("FlowFragment", "woods", name: "Woods"),
+                Model("EventElement", "z", next: new[] { To("out", "h3") }), Model("EventElement", "n2", "hasMark key"),
+                Model("EventElement", "m1", next: new[] { To("look", "h2"), To("wait", "m2") }), Model("EventElement", "m2", next: new[] { To("back", "m1") })
             };
             var queues = new[]
             {
-                Model("Queue", "q", name: "main"),
+                Model("Queue", "q", name: "main"), pic,
                 InQueue("qa", "E1", 2, true, "hasMark open"), InQueue("qb", "E2", 0, false, ""), InQueue("qc", "E1", 3, false, "")
             };
             return new ADProjectDTO
             {
                 Packages = new[] { new PackageDTO { Models = flow }, new PackageDTO { Models = queues } },
                 Hierarchy = Node("root", null,
-                    Node("flow", "Flow", Node("E1", "FlowFragment", Node("n1", null), Node("n2", null), Node("h1", null)), Node("E2", "FlowFragment", Node("m1", null)), Node("nul", "FlowFragment", Node("z", null))),
+                    Node("flow", "Flow", Node("E1", "FlowFragment", Node("n1", null), Node("n2", null), Node("h1", null)),
+                        Node("woods", "FlowFragment", Node("E2", "FlowFragment", Node("m1", null), Node("m2", null), Node("h2", null))), Node("nul", "FlowFragment", Node("z", null), Node("h3", null))),
                     Node("ents", "Entities", Node("q", null, Node("qa", null), Node("qb", null), Node("qc", null))))
             };
         }
@@ -118,6 +129,14 @@ namespace Game.Tests
             var whenTrue = hub.GetTransition();
             Assert.False(whenTrue.exitEvent);
             Assert.Equal("n2", whenTrue.GetElement().id);
+        }
+
+        [Fact]
+        public void Import_AnEventInAFolderGetsThePathFromTheFlowThroughTheFolder()
+        {
+            var project = ADImportUtility.Import(Export());
+
+            Assert.Equal(new[] { "/flow/First", "/flow/Woods/Second" }, new[] { project.Events["E1"].path, project.Events["E2"].path });
         }
 
         [Fact]
