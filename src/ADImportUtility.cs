@@ -269,11 +269,10 @@ public static class ADImportUtility {
                         var hubTransition = new BlackoutTransition() {
                             actions = hubInput.Text
                         };
-                        // Assignment inside the condition: exitEvent is set for every Jump target
-                        // even when the parent check fails, and then the else branch looks the
-                        // jump up as a node.
+                        // Assignment inside the condition: exitEvent is set for every Jump target; a
+                        // jump to the event named "NULL" keeps nextEvent null, as a plain jump does.
                         if((hubTransition.exitEvent = hubTarget.Type == "Jump")
-                            && modelLibrary[nextModel.Properties.Parent].Properties.DisplayName != "NULL") {
+                            && modelLibrary[hubTarget.Properties.Target].Properties.DisplayName != "NULL") {
                             // Deferred because the target event may not be created yet; an unknown
                             // target leaves nextEvent null.
                             onAfterAll += () => {
@@ -282,7 +281,7 @@ public static class ADImportUtility {
                                 }
                             };
                         }
-                        else {
+                        else if(!hubTransition.exitEvent) {
                             hubTransition.nextElement = elements[hubTarget.Properties.Id];
                             SetReferences(hubInput, elements);
                         }

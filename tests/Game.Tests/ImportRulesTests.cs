@@ -140,6 +140,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Import_AHubsJumpToNullEndsTheEvent_AHubsJumpInsideTheNullEventLeadsToItsTarget()
+        {
+            var project = ADImportUtility.Import(Export());
+
+            var toNull = ((BlackoutScriptedChoice)project.Events["E2"].root.choices[0]).transitions["false"];
+            Assert.True(toNull.exitEvent);
+            Assert.Null(toNull.nextEvent);
+            var inNull = (BlackoutScriptedChoice)project.Events["nul"].root.choices[0];
+            Assert.Same(project.Events["E2"].root, inNull.transitions["true"].GetElement());
+        }
+
+        [Fact]
         public void ChoiceStatus_NamesTheFirstRequiredCharacterAndTheStatsChanged()
         {
             var status = new BlackoutChoice { conditions = "hasMark x\nisAlive Sara\nisAlive bob", actions = "ms HP Bob -5\nmodifyStat morale all 2" }.status;
