@@ -209,8 +209,8 @@ public static class ADImportUtility {
             return null;
         }
         var currentElement = elements[input.Owner];
-        //If element has choices, do not check it again
-        if(currentElement.choices != null && currentElement.choices.Count > 0)
+        //If element has been visited, do not check it again
+        if(currentElement.choices != null)
             return currentElement;
         else
             currentElement.choices = new List<IBlackoutChoice>();

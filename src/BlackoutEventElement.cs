@@ -34,7 +34,7 @@ public class BlackoutEventElement {
     /// </summary>
     public AudioClip audio;
     /// <summary>
-    /// Null until bound; a non-empty list also marks the node as already processed during import.
+    /// Null until bound; a list, even an empty one, marks the node as already processed during import.
     /// </summary>
     public List<IBlackoutChoice> choices;
 

@@ -152,6 +152,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Import_AHubLeadingBackToItsNodeBindsTheNodesChoicesOnce()
+        {
+            var project = ADImportUtility.Import(Export());
+
+            Assert.Equal(new[] { "look", "wait" }, project.Events["E2"].root.choices.Select(x => x.text));
+        }
+
+        [Fact]
         public void ChoiceStatus_NamesTheFirstRequiredCharacterAndTheStatsChanged()
         {
             var status = new BlackoutChoice { conditions = "hasMark x\nisAlive Sara\nisAlive bob", actions = "ms HP Bob -5\nmodifyStat morale all 2" }.status;
