@@ -154,6 +154,8 @@ public static class ADImportUtility {
                 if(elementModel.Type == "EventElement") {
                     var eventElement = GetEventElement(elementModel, importedEvent);
                     eventElement.path = de;
+                    // Deferred as the event's sprite is: the preview asset may live in package 1.
+                    onAfterAll += () => eventElement.image = elementModel.GetSprite();
                     elemetsInEvent[elementChild.Id] = eventElement;
                 }
             }
@@ -184,12 +186,10 @@ public static class ADImportUtility {
     /// <param name="model">Model to convert.</param>
     /// <returns></returns>
     private static BlackoutEventElement GetEventElement(ModelDTO model, BlackoutEvent parentEvent) {
-        // image resolves immediately, so an element preview asset in package 1 yields null.
         return new BlackoutEventElement() {
             id = model.Properties.Id,
             name = model.Properties.DisplayName,
             text = model.Properties.Text,
-            image = model.GetSprite(),
             audio = GetAudio(model.Template.EventElement.Sound),
             parentEvent = parentEvent
         };

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ADImportDTOs;
 using UnityEngine;
@@ -157,6 +158,24 @@ namespace Game.Tests
             var project = ADImportUtility.Import(Export());
 
             Assert.Equal(new[] { "look", "wait" }, project.Events["E2"].root.choices.Select(x => x.text));
+        }
+
+        [Fact]
+        public void Import_ANodesImageIsFoundInTheSecondPackage()
+        {
+            var folder = Play.Folder();
+            Directory.CreateDirectory(Path.Combine(folder, "Generated", "Resources"));
+            File.WriteAllBytes(Path.Combine(folder, "Generated", "Resources", "pic.png"), new byte[0]);
+            var resources = EngineHost.ResourcesFolder;
+            EngineHost.ResourcesFolder = folder;
+            try
+            {
+                Assert.Equal("pic", ADImportUtility.Import(Export()).Events["E1"].root.image?.name);
+            }
+            finally
+            {
+                EngineHost.ResourcesFolder = resources;
+            }
         }
 
         [Fact]
