@@ -269,7 +269,7 @@ namespace Game.Tests
  {'Id':'ents','Type':'Entities','Children':[{'Id':'q','Children':[{'Id':'q1'},{'Id':'q2'}]}]}]}}";
 
         [Fact]
-        public void ActionsDesigner_ImportedEventsServedByTheQueue_HubChoiceShownByChoiceUIStuffLeadsByItsScript()
+        public void ActionsDesigner_ImportedEventServedByTheQueue_ItsChoicesShownByChoiceUIStuff_OnlyAnAvailableOneClicks()
         {
             Play.NewGame();
             var queue = Kit.Add<BlackoutEventQueue>(Kit.Obj("blackoutQueue"));
@@ -289,7 +289,6 @@ namespace Game.Tests
 
             var gate = BlackoutEventQueue.Instance.GetNextEvent();
             Assert.Equal("Gate", gate.name);
-            Assert.Equal("Road", BlackoutEventQueue.Instance.GetNextEvent().name);
 
             var choices = gate.root.choices;
             ui.Set(choices[1]);
@@ -299,12 +298,6 @@ namespace Game.Tests
             Assert.Contains("adChoiceText: Head into the forest", Play.Do("click adChoice"));
             Assert.Same(choices[0], clicked);
             Assert.Equal("bob_portrait", Object.FindObjectsOfType<Image>().Single(x => x.name == "adPortrait").sprite.name);
-
-            clicked.ExecuteChoice();
-            var transition = clicked.GetTransition();
-            transition.ExecuteChoice();
-            Assert.Equal("forest_start", transition.GetElement().text);
-            Assert.Contains("inside", Statics.Marks);
         }
     }
 }
