@@ -17,8 +17,8 @@ namespace Game.Tests
             Assert.DoesNotContain("newGame", logo);
             Assert.Equal(new[] { "newGame", "credits", "options", "exit" }, Play.Buttons(Play.Do("wait 2")));
 
-            // Quitting in the intro keeps the run and its slide.
-            Play.Do("click newGame", "key Space", "key Space", "quit");
+            // Quitting on the selection screen keeps the run.
+            Play.Do("click newGame", "key Escape", "quit");
             Assert.Contains("continue", Play.Buttons(Play.Menu(folder)));
 
             var intro = Play.Do("click newGame");
