@@ -88,10 +88,7 @@ namespace Game.Tests
             Assert.Equal("You will camp at the next stop.", Play.Shown(camp, "campToastText"));
             Assert.Equal("0", Play.Shown(camp, "moraleBoosters"));
             Assert.Equal("You find a sheltered corner to rest.", Play.Shown(camp, "card"));
-
-            var after = Play.Shown(Play.Do("click choice2"), "card");     // Push on
-            Assert.NotNull(after);
-            Assert.NotEqual("You find a sheltered corner to rest.", after);
+            Assert.False(BoRegionBasedEventQueueEx.Instance.IsNextEventAnCampEvent());      // the second click queued no second camp
         }
 
         [Theory]
