@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A manager whose Save is called by BoSaveLoadManager.SaveGame: it registers itself in Start and
-/// unregisters in OnDisable.
+/// A manager whose Save is called by BoSaveLoadManager.SaveGame: it registers itself in OnEnable and
+/// unregisters in OnDisable, so it is saved again once a cutscene shows its object again.
 /// </summary>
 public abstract class SaveableManagerBase<T> : ManagerBase<T>, ISaveableManager where T : MonoBehaviour
 {
@@ -10,11 +10,11 @@ public abstract class SaveableManagerBase<T> : ManagerBase<T>, ISaveableManager 
 
     protected virtual void Start()
     {
-        ManagerBase<BoSaveLoadManager>.Instance.RegisterSaveableManager(this);
     }
 
     protected virtual void OnEnable()
     {
+        ManagerBase<BoSaveLoadManager>.Instance.RegisterSaveableManager(this);
     }
 
     protected virtual void OnDisable()

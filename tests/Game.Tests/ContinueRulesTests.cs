@@ -37,10 +37,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AfterABuff_ThePartyComesFromTheSaveInFreshCopies_EachPanelShowsItsBuffsOnHover()
+        public void AfterABuffAndACamp_ThePartyComesFromTheSaveInFreshCopies_EachPanelShowsItsBuffsOnHover()
         {
             Play.NewGame();
             Play.Do("click choice3");       // Rest by the fire: everyone heals for two turns
+            TemporaryStaticGameActions.Do("testEvent camp");
+            Play.Do("wait 1", "click choice1", "click sitByTheFire");       // the camp cutscene hides the party
             var before = Statics.CharactersRotation.ToList();
 
             var resumed = SaveAndContinue();
