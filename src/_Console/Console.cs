@@ -10,6 +10,7 @@ namespace _Console
     public class Console
     {
         private List<string> logs = new List<string>();
+        private List<string> commands = new List<string>();
 
         public string Log
         {
@@ -23,9 +24,10 @@ namespace _Console
         }
 
         /// <summary>
-        /// Exposes the live list that the input history reads from.
+        /// Exposes the live list that the input history reads from: the commands sent, without the
+        /// errors written to the log.
         /// </summary>
-        public List<string> Logs => logs;
+        public List<string> Logs => commands;
 
         public void Send(string message)
         {
@@ -42,6 +44,7 @@ namespace _Console
                     if (string.IsNullOrEmpty(currentMessage)) continue;
                     // Logged before it runs, so a failing command still appears in history.
                     logs.Add(currentMessage);
+                    commands.Add(currentMessage);
                     TemporaryStaticGameActions.Do(currentMessage);
                 }
             }
@@ -121,9 +124,9 @@ namespace _Console
                 }
                 else if (e.keyCode == KeyCode.Return)
                 {
-                    if (e.type == EventType.KeyDown)
+                    // Return sends only while the console is shown; typed text left in it waits.
+                    if (e.type == EventType.KeyDown && showConsole)
                     {
-                        // Return is handled even while the console is hidden.
                         SendInput();
                         // also resets cycle
                         lastLogIndex = 0;

@@ -49,6 +49,9 @@ namespace Game.Tests
             var failed = Play.Do("type foo 1|addResource health 3", "key Return");
             Assert.Contains("    foo 1\n    Command foo 1|addResource health 3 threw an exception\n    Method with name foo not found!\n", failed);
             Assert.False(ManagerBase<BoResourcesManager>.Instance.HasResource("health", 1));
+
+            Play.Do("type addResource health 3", "key BackQuote", "key Return");      // Return with the console closed sends nothing
+            Assert.False(ManagerBase<BoResourcesManager>.Instance.HasResource("health", 1));
         }
 
         [Fact]
