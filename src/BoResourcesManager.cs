@@ -152,7 +152,7 @@ public class BoResourcesManager : SaveableManagerBase<BoResourcesManager>
 	}
 
 	/// <summary>
-	/// True when the stat is at least amount; with lessThan, also true when it is at most amount.
+	/// True when the stat is at least amount; with lessThan, true when it is at most amount instead.
 	/// For example, health 5 and amount 10 gives false, or true with lessThan. "any" sums all four
 	/// stats; unknown names give false.
 	/// </summary>
@@ -163,28 +163,28 @@ public class BoResourcesManager : SaveableManagerBase<BoResourcesManager>
 		switch (internalStatName)
 		{
 			case "health":
-				if (healthResource.Value >= amount)
+				if (!lessThan && healthResource.Value >= amount)
 				{
 					return true;
 				}
 
 				return lessThan ? healthResource.Value <= amount : false;
 			case "satiety":
-				if (satietyResource.Value >= amount)
+				if (!lessThan && satietyResource.Value >= amount)
 				{
 					return true;
 				}
 
 				return lessThan ? satietyResource.Value <= amount : false;
 			case "stamina":
-				if (staminaResource.Value >= amount)
+				if (!lessThan && staminaResource.Value >= amount)
 				{
 					return true;
 				}
 
 				return lessThan ? staminaResource.Value <= amount : false;
 			case "morale":
-				if (moraleResource.Value >= amount)
+				if (!lessThan && moraleResource.Value >= amount)
 				{
 					return true;
 				}
@@ -193,7 +193,7 @@ public class BoResourcesManager : SaveableManagerBase<BoResourcesManager>
 			case "any":
 				float resourcesCount = healthResource.Value + satietyResource.Value + staminaResource.Value + moraleResource.Value;
 
-				if (resourcesCount >= amount)
+				if (!lessThan && resourcesCount >= amount)
 				{
 					return true;
 				}

@@ -92,6 +92,8 @@ public class Character : ScriptableObject
             return;
         }
 
+        // An alias such as "hp" is mapped first, so the death and low-stat switches below match it.
+        statName = StatAliasMapper.Map(statName);
         // Stat values are presumably clamped by SimpleValue, so a large negative change lands on 0
         // and counts as death below.
         GetStat(statName).Value += value;
@@ -326,8 +328,8 @@ public class Character : ScriptableObject
     }
 
     /// <summary>
-    /// Matches the exact constant names, unlike GetStat, so a stat given by alias finds no dialog
-    /// and says nothing.
+    /// Matches the exact constant names, unlike GetStat; ModifyStat maps an alias before it calls
+    /// this.
     /// </summary>
     private void CommentOnLowStat(string statName)
     {

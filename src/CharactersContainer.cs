@@ -36,9 +36,12 @@ public class CharactersContainer
     
     public void ModifyStat(string characterId, string statName, float value, StatModifierSource source)
     {
+        // An alias such as "hp" is mapped first, so perks, items and the death reason match it.
+        statName = StatAliasMapper.Map(statName);
         if (characterId == "all")
         {
             ModifyStatForEveryone(statName, value, source);
+            return;
         }
 
         Character character = null;
@@ -351,6 +354,7 @@ public class CharactersContainer
 
         if (deadCharacter != null && replaceWith != null)
         {
+            Destroy(characterWindows.First(x => x.Character == deadCharacter).gameObject);
             characterWindows.Remove(characterWindows.First(x => x.Character == deadCharacter));
 
             var allDialogBoxByTransform = transform.GetComponentsInChildren<ICharacterPanelController>();

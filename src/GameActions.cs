@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -542,8 +543,8 @@ public class GameActions : GenericGameActions
     } 
     
     /// <summary>
-    /// HasResources, HasLessResource, HasLessResources and HasResourceHidden all perform the same
-    /// HasResource call as HasResource with unchanged arguments.
+    /// HasResources and HasResourceHidden perform the same HasResource call as HasResource;
+    /// HasLessResource and HasLessResources make it with lessThan.
     /// </summary>
     public bool HasResources(string statName, int amount)
     {
@@ -552,12 +553,12 @@ public class GameActions : GenericGameActions
     
     public bool HasLessResource(string statName, int amount)
     {
-        return ManagerBase<BoResourcesManager>.Instance.HasResource(statName, amount);
+        return ManagerBase<BoResourcesManager>.Instance.HasResource(statName, amount, true);
     }    
     
     public bool HasLessResources(string statName, int amount)
     {
-        return ManagerBase<BoResourcesManager>.Instance.HasResource(statName, amount);
+        return ManagerBase<BoResourcesManager>.Instance.HasResource(statName, amount, true);
     }
 
     /// <summary>
@@ -851,7 +852,8 @@ public abstract class GenericGameActions
 
     /// <summary>
     /// Only bool, whole numbers, decimal, float, double and string parameters can be used in
-    /// commands; any other type throws. The numeric Parse calls use the current culture.
+    /// commands; any other type throws. The numeric Parse calls use the invariant culture, so "0.5"
+    /// reads the same on every machine.
     /// </summary>
     protected Func<string, object> GetTypeParser(Type type)
     {
@@ -860,15 +862,15 @@ public abstract class GenericGameActions
             case TypeCode.Boolean:
                 return (stringValue) => { return Boolean.Parse(stringValue); };
             case TypeCode.Int32:
-                return (stringValue) => { return Int32.Parse(stringValue); };
+                return (stringValue) => { return Int32.Parse(stringValue, CultureInfo.InvariantCulture); };
             case TypeCode.Int64:
-                return (stringValue) => { return Int64.Parse(stringValue); };
+                return (stringValue) => { return Int64.Parse(stringValue, CultureInfo.InvariantCulture); };
             case TypeCode.Decimal:
-                return (stringValue) => { return Decimal.Parse(stringValue); };
+                return (stringValue) => { return Decimal.Parse(stringValue, CultureInfo.InvariantCulture); };
             case TypeCode.Single:
-                return (stringValue) => { return Single.Parse(stringValue); };
+                return (stringValue) => { return Single.Parse(stringValue, CultureInfo.InvariantCulture); };
             case TypeCode.Double:
-                return (stringValue) => { return Double.Parse(stringValue); };
+                return (stringValue) => { return Double.Parse(stringValue, CultureInfo.InvariantCulture); };
             case TypeCode.String:
                 return (stringValue) => { return stringValue; };
             default:

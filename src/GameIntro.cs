@@ -51,7 +51,7 @@ public class GameIntro : MonoBehaviour
         else
         {
             // After the last slide the index equals IntroEntriesCount and is never used to read a
-            // clip.
+            // clip; saved during this fade, Start reads it as the last slide.
             fadingSceneLoader.FadeLoadScene("Select", false);
         }
     }
@@ -68,9 +68,14 @@ public class GameIntro : MonoBehaviour
         if (BoSaveLoadManager.Instance.SaveExists())
         {
             // A saved index resumes the intro at that slide; it is saved on quit or pause.
-            currentIndex = BoSaveLoadManager.Instance.SaveFile.Load<int>("currentIntroIndex");
+            currentIndex = Mathf.Min(BoSaveLoadManager.Instance.SaveFile.Load<int>("currentIntroIndex"), IntroEntriesCount - 1);
         }
 
+        // From slide 3 on the characters panel is shown, as FadeNext turns it on there.
+        if (this.currentIndex >= 3)
+        {
+            CharactersPanel.SetActive(true);
+        }
         SetCurrentIntroText();
         introBgAnimator.SetInteger("bgState", this.currentIndex);
         AudioManager.Instance.PlayForEvent(VoiceOvers[currentIndex]);

@@ -63,5 +63,6 @@ namespace UnityEngine
         public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Abs(int value) => Math.Abs(value);
+        public static int Min(int a, int b) => Math.Min(a, b);
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -31,8 +33,13 @@ namespace Game.Tests
             var probe = new Probe();
 
             probe.InvokeByName("TAKE  -3 5000000000   0.5 2.25 1.5 True Word");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");      // a machine whose decimal separator is a comma
+            try { probe.InvokeByName("take -3 5000000000 0.5 2.25 1.5 True Word"); }
+            finally { CultureInfo.CurrentCulture = culture; }
 
-            Assert.Equal(new object[] { -3, 5000000000L, 0.5f, 2.25d, 1.5m, true, "Word" }, probe.Got);
+            var taken = new object[] { -3, 5000000000L, 0.5f, 2.25d, 1.5m, true, "Word" };
+            Assert.Equal(taken.Concat(taken), probe.Got);
         }
 
         [Theory]

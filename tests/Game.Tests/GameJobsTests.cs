@@ -85,6 +85,8 @@ namespace Game.Tests
             TemporaryStaticGameActions.Do("addResource morale 5\ntestEvent city_start");
             var card = Play.Do("wait 1");
             Assert.Equal("5", Play.Shown(card, "moraleBoosters"));
+            Assert.True(TemporaryStaticGameActions.Check("hasLessResource morale 5"));
+            Assert.False(TemporaryStaticGameActions.Check("hasLessResource morale 4"));
             Assert.Contains("choice2", Play.Buttons(card));
 
             var camp = Play.Do("click camp", "click camp", "click choice2");

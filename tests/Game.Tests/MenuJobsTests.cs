@@ -82,6 +82,15 @@ namespace Game.Tests
             Play.Menu(folder);
 
             Assert.Equal("The city fell within days.", Play.Shown(Play.Do("click continue"), "introText"));
+            // quit after the last slide, while the fade to the selection still runs
+            Play.Do("key Space", "key Space");
+            var step = Session.StepTime;
+            Session.StepTime = 0.5f;
+            try { Play.Do("click clickAnywhere", "quit"); }
+            finally { Session.StepTime = step; }
+            Play.Menu(folder);
+
+            Assert.Equal("Now we have to get out.", Play.Shown(Play.Do("click continue"), "introText"));
             Assert.Equal("Sara", Play.Shown(Play.Do("key Escape"), "characterName"));
         }
 

@@ -42,11 +42,11 @@ namespace Game.Tests
             Play.NewGame();
             TemporaryStaticGameActions.Do("addItem crowbar\naddItem medkit");     // both to Sara, one a place
 
-            TemporaryStaticGameActions.Do("ms stamina char3 -999\nms morale bob -999\nms stamina mike 50");
+            TemporaryStaticGameActions.Do("ms stamina char3 -999\nmodifyStat hp bob -999\nms stamina mike 50");
 
             Assert.True(Play.Member("mike").IsDead());
             Assert.Equal(0, Play.Member("mike").Stamina.Value);        // the dead do not come back
-            Assert.Equal(new[] { "death_stamina", "death_morale" }, Queue().ExecuteNowQueue);
+            Assert.Equal(new[] { "death_stamina", "death_health" }, Queue().ExecuteNowQueue);     // an alias names its stat
             Assert.Equal(GameState.Game, Statics.GameState);
 
             TemporaryStaticGameActions.Do("ms satiety sara -999");
