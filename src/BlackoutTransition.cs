@@ -24,7 +24,7 @@ public class BlackoutTransition {
     /// <summary>
     /// Empty default so Execute on a transition with no actions returns without error.
     /// </summary>
-    private string _actions = "";
+    [SerializeField] private string _actions = "";
 
     /// <summary>
     /// Scripts to execute on transition.

@@ -272,10 +272,14 @@ public class BoMiniWindow : MonoBehaviour, ISaveableManager
             }
 
             // With hideOnEventEnd false the window stays on the last card after the end actions
-            // have run.
+            // have run, and is no longer saved.
             if (hideOnEventEnd)
             {
                 Hide();
+            }
+            else
+            {
+                BoSaveLoadManager.Instance.UnregisterSaveableManager(this);
             }
         }
 

@@ -157,8 +157,8 @@ public class BoRegionBasedEventQueueEx : SaveableManagerBase<BoRegionBasedEventQ
     /// </summary>
     private void RefreshDebugPanel(BoEvent forEvent)
     {
-        // A null event leaves the panel showing the previous values.
-        if (forEvent == null)
+        // A null event leaves the panel showing the previous values; with no panel there is none.
+        if (forEvent == null || debugPanel == null)
         {
             return;
         }

@@ -202,8 +202,11 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
         {
             currentEvent = BoRegionBasedEventQueueEx.Instance.GetNextEventById(ManagerBase<BoSaveLoadManager>.Instance.SaveFile.Load<string>("boWindow.currentEvent"));
             currentElement = currentEvent.Elements.First(x => x.Id == ManagerBase<BoSaveLoadManager>.Instance.SaveFile.Load<string>("boWindow.currentElement"));
-            // A resumed card is shown without the flip animation.
+            // A resumed card is shown without the flip animation, and without the start actions
+            // again; only its icons are set up.
             ShowEventElement(currentElement, false);
+            frontEventTypeIcon.gameObject.SetActive(currentEvent.SubType == BoEventSubtype.PersonalQuest);
+            backEventTypeIcon.gameObject.SetActive(currentEvent.SubType == BoEventSubtype.PersonalQuest);
         }
         else
         {
@@ -290,15 +293,6 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
 
         var nextElement = choice.NextElement;
 
-        // Event audio is stopped only when both the current and the next element carry audio.
-        if (currentElement.Audio != null)
-        {
-            if (nextElement?.Audio != null)
-            {
-                    AudioManager.Instance.StopForEvent();
-            }
-        }
-
         if (!string.IsNullOrEmpty(choice.JumpToElementId))
         {
             // A jump id overrides the choice's linked next element; if the id is not found,
@@ -308,6 +302,15 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
             if (nextElement == null)
             {
                 Debug.LogWarning($"[BoWindow Debug]: Choice node should jump to element '{choice.JumpToElementId}' but it was not found.");
+            }
+        }
+
+        // Event audio is stopped only when both the current and the next element carry audio.
+        if (currentElement.Audio != null)
+        {
+            if (nextElement?.Audio != null)
+            {
+                    AudioManager.Instance.StopForEvent();
             }
         }
 

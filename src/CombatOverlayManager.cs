@@ -52,10 +52,10 @@ public class CombatOverlayManager : SaveableManagerBase<CombatOverlayManager>
             return;
         }
 
-        // Combat waits until travel and the clock stop, then tries again.
+        // Combat waits until travel and the clock stop, then tries again; StopCombat ends the wait.
         if (travelManager != null && travelManager.IsRunning())
         {
-            StartCoroutine(WaitForTravelToEnd(forSeconds));
+            StartCoroutine(coroutine = WaitForTravelToEnd(forSeconds));
             return;
         }
 

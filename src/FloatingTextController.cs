@@ -12,6 +12,6 @@ public class FloatingTextController : MonoBehaviour
     {
         // The object is destroyed after destroyAfterSeconds no matter where it is shown.
         Destroy(this.gameObject, destroyAfterSeconds);
-        transform.localPosition = new Vector3(0, -24f, -1f);
+        transform.localPosition = offset;
     }
 }

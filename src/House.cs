@@ -325,7 +325,7 @@ public class House : MonoBehaviour
 
     /// <summary>
     /// Adds danger only while the total stays under 100; any step that would reach 100 instead
-    /// triggers the combat event after half a second.
+    /// fills the meter and triggers the combat event after half a second.
     /// </summary>
     private IEnumerator OnDanger(float value)
     {
@@ -347,6 +347,7 @@ public class House : MonoBehaviour
         }
         else
         {
+            dangerLevel = 100.0f;
             yield return new WaitForSeconds(0.5f);
             audioManager.Stop(dangerRisingAudioClip);
             TriggerRandomEvent(combatEvents, true);

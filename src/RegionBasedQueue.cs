@@ -191,12 +191,12 @@ public class RegionBasedQueue : IEventQueue
 
     public void EnqueueToExecuteNowFromListWithConditionCheck(List<string> eventIds, string defaultEventId)
     {
-        // The allExecuted test ignores x: once any id from the list has ever run, no candidate
-        // passes and the default is used.
+        // The first event of the list, in project order, whose conditions pass and that has never
+        // run; the default when none is left.
         var newEvent = boProject.Events
             .Where(x =>
                 TemporaryStaticGameActions.Check(x.Conditions)
-                && !allExecuted.Any(y => eventIds.Contains(y.Id))
+                && !allExecuted.Any(y => y.Id == x.Id)
                 && eventIds.Contains(x.Id)).FirstOrDefault();
         if (newEvent == null)
         {
@@ -227,9 +227,14 @@ public class RegionBasedQueue : IEventQueue
             return;
         }
         var newEvent = GetNextEventById(eventId);
+        if (newEvent == null)
+        {
+            Debug.Log($"[RegionBasedQueue Debug]: Tried to add event with id {eventId} to priority events but this event does not exist.");
+            return;
+        }
         // The extra conditions are appended to the shared event object from boProject, so they
-        // stay on it for every later lookup of that id.
-        newEvent.Conditions.AddRange(conditions);
+        // stay on it for every later lookup of that id; one it already has is not added again.
+        newEvent.Conditions.AddRange(conditions.Except(newEvent.Conditions).ToList());
         priorityEvents.Add(newEvent);
     }
 
@@ -304,8 +309,9 @@ public class RegionBasedQueue : IEventQueue
         RegionEventsExecutedCount = queueState.RegionEventsExecutedCount;
         triggeredEvents = queueState.TriggeredEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
         usedEvents = queueState.UsedEvents;
-        // Adds onto the existing dictionary, so a key already present throws; First throws if a
-        // saved id is no longer in the project.
+        // Replaces the slots of a region loaded before; First throws if a saved id is no longer in
+        // the project.
+        orderedRegionEvents = new Dictionary<int, BoEvent>();
         foreach (var orderedRegionEvent in queueState.OrderedRegionEvents)
         {
             orderedRegionEvents.Add(orderedRegionEvent.Key, boProject.Events.First(x => x.Id == orderedRegionEvent.Value));
@@ -444,9 +450,9 @@ public class RegionBasedQueue : IEventQueue
     /// <returns></returns>
     protected bool LookupEventOfTypeToForce(ref BoEvent boEvent, BoEventSubtype eventSubtype)
     {
-        // Uses the first rule of that subtype, static or random alike.
+        // Uses the first random rule of that subtype; a static rule draws no quota.
         var forcePolicy =
-                    currentRegion.RegionProperties.RegionRules.FirstOrDefault(x => x.BoEventSubtype == eventSubtype);
+                    currentRegion.RegionProperties.RegionRules.FirstOrDefault(x => x.BoEventSubtype == eventSubtype && x.RegionRuleType == RegionRuleType.Random);
         if (forcePolicy == null)
         {
             return false;

@@ -21,7 +21,11 @@ public class ToastTMPWindow : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     void OnEnable()
     {
-
+        // A fade cut off by deactivation starts again, so the toast still hides.
+        if (this.fadeOutRunning)
+        {
+            StartCoroutine(this.FadeOutAndDisable());
+        }
     }
 
     public void OnPointerEnter(PointerEventData eventData)

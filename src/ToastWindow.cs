@@ -15,6 +15,9 @@ public class ToastWindow : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     private bool fadeOutRunning;
     private void OnEnable()
     {
+        // A fade cut off by deactivation starts again, so the toast still hides.
+        if (fadeOutRunning)
+            StartCoroutine(FadeOutAndDisable());
     }
 
     public void OnPointerEnter(PointerEventData eventData)

@@ -265,7 +265,7 @@ public class TravelManager : ManagerBase<TravelManager>
         // Between 6:00 and 18:00 alpha is 1 within 270 minutes of noon and falls to 0 at 370, for
         // example 0.5 at 7:50. It stays 0 at night.
         if (currentTimeOfTheDay.Hour >= 6 && currentTimeOfTheDay.Hour <= 18)
-            moonAlpha = Math.Min((370 - Math.Abs(minutes)), 100) / 100.0f;
+            moonAlpha = Math.Max(Math.Min((370 - Math.Abs(minutes)), 100), 0) / 100.0f;
 
         SunObject.transform.localPosition = new Vector3(minutes, CalculateY(minutes));
         MoonObject.transform.localPosition = new Vector3(moonMins, CalculateY(moonMins));

@@ -89,11 +89,17 @@ namespace Game.Tests
             Assert.False(TemporaryStaticGameActions.Check("hasLessResource morale 4"));
             Assert.Contains("choice2", Play.Buttons(card));
 
-            var camp = Play.Do("click camp", "click camp", "click choice2");
+            var camp = Play.Do("click camp");
+            var panel = GameObject.Find("campToast").transform.parent.gameObject;
+            panel.SetActive(false);     // out of sight while the toast waits to fade
+            panel.SetActive(true);
+            camp += Play.Do("click camp", "click choice2");
             Assert.Equal("You will camp at the next stop.", Play.Shown(camp, "campToastText"));
             Assert.Equal("0", Play.Shown(camp, "moraleBoosters"));
             Assert.Equal("You find a sheltered corner to rest.", Play.Shown(camp, "card"));
             Assert.False(BoRegionBasedEventQueueEx.Instance.IsNextEventAnCampEvent());      // the second click queued no second camp
+            Session.Do("wait 5");
+            Assert.Null(GameObject.Find("campToast"));      // its fade started again
         }
 
         [Theory]

@@ -51,6 +51,9 @@ namespace Game.Tests
 
             // execute-now counts nowhere; priority events count only in the whole run
             Assert.Equal(new[] { "slot 1 1", "now 1 1", "mid 1 2", "lo 1 3", "r1 2 4", "hi 2 5" }, taken);
+            // a saved state loads over the slots of the region loaded before it
+            queue.LoadState(queue.GetQueueState(), null);
+            Assert.Equal(new[] { 0 }, queue.GetQueueState().OrderedRegionEvents.Keys);
         }
 
         [Fact]
@@ -62,12 +65,35 @@ namespace Game.Tests
             Statics.Reset();
             Random.InitState(0);
             var queue = Queue(events);
-            // MaxEvents 2 with one of each: one combat and one search are owed every 2 events
-            queue.LoadRegion(Region(BoEventRegion.Region_1, 2, Draw(BoEventSubtype.Search, 1), Draw(BoEventSubtype.None, 1), Draw(BoEventSubtype.Combat, 1)));
+            // MaxEvents 2 with one of each: one combat and one search are owed every 2 events; a
+            // static rule of a subtype owes none
+            queue.LoadRegion(Region(BoEventRegion.Region_1, 2, new RegionRule { RegionRuleType = RegionRuleType.Static, ExecuteAtNumber = 9, EventId = "fight", BoEventSubtype = BoEventSubtype.Combat },
+                Draw(BoEventSubtype.Search, 1), Draw(BoEventSubtype.None, 1), Draw(BoEventSubtype.Combat, 1)));
 
             var taken = Enumerable.Range(0, 5).Select(x => queue.GetNextEvent().Id).ToList();
 
             Assert.Equal(new[] { "p1", "p2", "fight", "loot", "idle" }, taken);
+        }
+
+        [Fact]
+        public void QueuedByTheStory_AListGivesItsEventThatNeverRanElseTheDefault_APriorityEventTakesEachConditionOnce()
+        {
+            EngineHost.Reset();
+            Statics.Reset();
+            var queue = Queue("{'Id':'t1','EventType':'Triggered'},{'Id':'t2','EventType':'Triggered'},{'Id':'d','EventType':'Triggered'}");
+            var taken = new List<string>();
+
+            for (int i = 0; i < 3; i++)
+            {
+                queue.EnqueueToExecuteNowFromListWithConditionCheck(new List<string> { "t1", "t2" }, "d");
+                taken.Add(queue.GetNextEvent().Id);
+            }
+            queue.AddToPriorityEvents("nosuch", new List<string> { "isAfterTurn 3" });
+            queue.AddToPriorityEvents("t1", new List<string> { "isAfterTurn 3" });
+            queue.AddToPriorityEvents("t1", new List<string> { "isAfterTurn 3" });
+
+            Assert.Equal(new[] { "t1", "t2", "d" }, taken);
+            Assert.Equal(new[] { "isAfterTurn 3" }, queue.GetNextEventById("t1").Conditions);
         }
 
         [Fact]
