@@ -354,8 +354,9 @@ public class CharactersContainer
 
         if (deadCharacter != null && replaceWith != null)
         {
-            Destroy(characterWindows.First(x => x.Character == deadCharacter).gameObject);
-            characterWindows.Remove(characterWindows.First(x => x.Character == deadCharacter));
+            var deadCharacterWindow = characterWindows.First(x => x.Character == deadCharacter);
+            Destroy(deadCharacterWindow.gameObject);
+            characterWindows.Remove(deadCharacterWindow);
 
             var allDialogBoxByTransform = transform.GetComponentsInChildren<ICharacterPanelController>();
 
