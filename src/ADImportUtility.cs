@@ -45,9 +45,9 @@ public static class ADImportUtility {
 
         // Package 0 must be loaded before walking the flow, since every hierarchy lookup goes
         // through modelLibrary.
-        var projectModelDTO = project.Packages[0].Models;
+        var firstPackageModels = project.Packages[0].Models;
         modelLibrary = new Dictionary<string, ModelDTO>();
-        foreach(var model in projectModelDTO) {
+        foreach(var model in firstPackageModels) {
             modelLibrary[model.Properties.Id] = model;
         }
         HierarchyElementDTO hierarchy = project.Hierarchy;
@@ -145,7 +145,6 @@ public static class ADImportUtility {
         events.Add(importedEvent.id, importedEvent);
         //Collecting the elements that make up the event
         var elemetsInEvent = new Dictionary<string, BlackoutEventElement>();
-        var de = eventPath;
         if(element.Children != null) {
             foreach(var elementChild in element.Children) {
                 ModelDTO elementModel = modelLibrary[elementChild.Id];
@@ -153,7 +152,7 @@ public static class ADImportUtility {
                 // through connections.
                 if(elementModel.Type == "EventElement") {
                     var eventElement = GetEventElement(elementModel, importedEvent);
-                    eventElement.path = de;
+                    eventElement.path = eventPath;
                     // Deferred as the event's sprite is: the preview asset may live in package 1.
                     onAfterAll += () => eventElement.image = elementModel.GetSprite();
                     elemetsInEvent[elementChild.Id] = eventElement;

@@ -81,12 +81,12 @@ public class BlackoutEventQueue : MonoBehaviour
             Debug.LogError("No event with id: " + eventId);
             return;
         }
-        BlackoutEventInQueue _event = new BlackoutEventInQueue(events[eventId], conditions, priority, useOnce);
+        BlackoutEventInQueue queueElement = new BlackoutEventInQueue(events[eventId], conditions, priority, useOnce);
         if (!eventQueue.ContainsKey(priority))
         {
             eventQueue[priority] = new List<IBlackoutEventQueueElement>();
         }
-        eventQueue[priority].Add(_event);
+        eventQueue[priority].Add(queueElement);
     }
 
     public void AddEventToExecuteFast(string eventId)
@@ -96,8 +96,7 @@ public class BlackoutEventQueue : MonoBehaviour
             Debug.LogError("Can't execute fast - no event: " + eventId);
             return;
         }
-        var _event = events[eventId];
-        fastExecutionQueue.Enqueue(_event);
+        fastExecutionQueue.Enqueue(events[eventId]);
     }
 
     BlackoutEvent TryToGetEvent(int priority)
@@ -107,7 +106,7 @@ public class BlackoutEventQueue : MonoBehaviour
         {
             // Skips empty elements and those whose conditions fail. Null tells the caller to try
             // the next lower priority.
-            var validEvents = queue.Where((obj) => { return !obj.IsEmpty() && obj.CheckConditions(); });
+            var validEvents = queue.Where(element => !element.IsEmpty() && element.CheckConditions());
             if (validEvents.Count() > 0)
             {
                 return validEvents.GetRandomElement().GetEvent();

@@ -36,7 +36,7 @@ public static class BlackoutScriptsBase {
     /// <summary>
     /// A null choice is reported unavailable instead of throwing.
     /// </summary>
-    public static bool IsAvaliable(this IBlackoutChoice choice) => choice == null ? false : Check(choice.conditions);
+    public static bool IsAvaliable(this IBlackoutChoice choice) => choice != null && Check(choice.conditions);
 
     public static void ExecuteChoice(this IBlackoutChoice choice) {
         Execute(choice.actions);

@@ -49,7 +49,7 @@ public class BoChoiceProperties
             List<CommandDescription> actionDescriptions = TemporaryStaticGameActions.ParseToCommandDescriptions(this.choice.Actions);
             ExtractStatsPerCharacter(actionDescriptions);
             ExtractModifiedResource(actionDescriptions);
-            ExtractMethods(actionDescriptions);
+            ExtractStartsSearch(actionDescriptions);
             ExtractAddedItems(actionDescriptions);
         }
     }
@@ -121,7 +121,7 @@ public class BoChoiceProperties
         var requiredResources = descriptions.Where(x => x.RequiresResource)
             .Select(x => x.Arguments.First());
 
-        RequiredResources.AddRange(requiredResources.ToList());
+        RequiredResources.AddRange(requiredResources);
     }
 
     private void ExtractRequiredCharacterGroup(List<CommandDescription> descriptions)
@@ -172,10 +172,10 @@ public class BoChoiceProperties
         var modifiedResources = descriptions.Where(x => x.AddsResource)
             .Select(x => x.Arguments.First());
         
-        AddsResources.AddRange(modifiedResources.ToList());
+        AddsResources.AddRange(modifiedResources);
     }
 
-    private void ExtractMethods(List<CommandDescription> descriptions)
+    private void ExtractStartsSearch(List<CommandDescription> descriptions)
     {
         // Overwritten, not OR-ed, but this runs once per instance.
         this.StartsSearch = descriptions.Any(x => x.StartsSearch);

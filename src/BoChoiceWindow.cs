@@ -184,12 +184,12 @@ public class BoChoiceWindow : MonoBehaviour
             {
                 // A single resource uses its own icon; several share the "misc" icon.
                 specialPortrait.sprite = BoResourcesManager.Instance.GetResourceIcon(requiredResources.Count == 1 ? requiredResources.First() : "misc");
-                SetRequiredResourceTooltip(requiredResources, LocalizationManager.Instance.GetLocalizedString("resources_required_tooltip", false));
+                SetResourceTooltip(requiredResources, LocalizationManager.Instance.GetLocalizedString("resources_required_tooltip", false));
             }
             else
             {
                 specialPortrait.sprite = BoResourcesManager.Instance.GetResourceIcon(rewardResources.Count == 1 ? rewardResources.First() : "misc");
-                SetRequiredResourceTooltip(rewardResources, LocalizationManager.Instance.GetLocalizedString("rewards_with_tooltip", false));
+                SetResourceTooltip(rewardResources, LocalizationManager.Instance.GetLocalizedString("rewards_with_tooltip", false));
             }
         }
     }
@@ -293,29 +293,29 @@ public class BoChoiceWindow : MonoBehaviour
     /// Only the four listed resource ids get a display name; others are dropped from the list. With
     /// none matched, the format receives an empty string.
     /// </summary>
-    void SetRequiredResourceTooltip(List<string> resources, string format)
+    void SetResourceTooltip(List<string> resources, string format)
     {
-        var resourcesString = new List<string>();
+        var resourceNames = new List<string>();
         foreach (var resource in resources)
         {
             switch (resource)
             {
                 case "health":
-                    resourcesString.Add("medicine");
+                    resourceNames.Add("medicine");
                     break;
                 case "satiety":
-                    resourcesString.Add("food");
+                    resourceNames.Add("food");
                     break;
                 case "stamina":
-                    resourcesString.Add("energy drinks");
+                    resourceNames.Add("energy drinks");
                     break;
                 case "morale":
-                    resourcesString.Add("morale boosters");
+                    resourceNames.Add("morale boosters");
                     break;
             }
         }
 
-        var tooltipMessage = string.Format(format, string.Join(", ", resourcesString.ToArray()));
+        var tooltipMessage = string.Format(format, string.Join(", ", resourceNames));
         specialPortraitTooltip.SetText(tooltipMessage.CapitalizeFirsLetter());
     }
 
