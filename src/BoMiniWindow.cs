@@ -31,8 +31,7 @@ public class BoMiniWindow : MonoBehaviour, ISaveableManager
 
         public void Show(string eventId, bool hideOnEventEnd = true)
         {
-            var choosenEvent = eventQueue.GetNextEventById(eventId);
-            LoadStartingEvent(choosenEvent);
+            LoadStartingEvent(eventQueue.GetNextEventById(eventId));
 
             // This is assigned after the first card starts loading; it is only read when the event
             // ends.
@@ -81,6 +80,10 @@ public class BoMiniWindow : MonoBehaviour, ISaveableManager
             BoSaveLoadManager.Instance.SaveFile.Save<string>(CurrentEventSaveKey, currentEvent.Id);
             BoSaveLoadManager.Instance.SaveFile.Save<string>(CurrentElementSaveKey, currentElement.Id);
         }
+
+        #endregion Public Methods
+
+        #region Private Methods
 
         private void Awake()
         {

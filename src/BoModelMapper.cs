@@ -4,9 +4,7 @@ public static class BoModelMapper
 {
     public static BoProject LoadFrom(string content)
     {
-        BoProject boProject = JsonApi.FromJson<BoProject>(content);
-
-        return boProject;
+        return JsonApi.FromJson<BoProject>(content);
     }
 
     /// <summary>

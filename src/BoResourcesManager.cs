@@ -168,28 +168,28 @@ public class BoResourcesManager : SaveableManagerBase<BoResourcesManager>
 					return true;
 				}
 
-				return lessThan ? healthResource.Value <= amount : false;
+				return lessThan && healthResource.Value <= amount;
 			case "satiety":
 				if (!lessThan && satietyResource.Value >= amount)
 				{
 					return true;
 				}
 
-				return lessThan ? satietyResource.Value <= amount : false;
+				return lessThan && satietyResource.Value <= amount;
 			case "stamina":
 				if (!lessThan && staminaResource.Value >= amount)
 				{
 					return true;
 				}
 
-				return lessThan ? staminaResource.Value <= amount : false;
+				return lessThan && staminaResource.Value <= amount;
 			case "morale":
 				if (!lessThan && moraleResource.Value >= amount)
 				{
 					return true;
 				}
 
-				return lessThan ? moraleResource.Value <= amount : false;
+				return lessThan && moraleResource.Value <= amount;
 			case "any":
 				float resourcesCount = healthResource.Value + satietyResource.Value + staminaResource.Value + moraleResource.Value;
 
@@ -198,7 +198,7 @@ public class BoResourcesManager : SaveableManagerBase<BoResourcesManager>
 					return true;
 				}
 
-				return lessThan ? resourcesCount <= amount : false;
+				return lessThan && resourcesCount <= amount;
 		}
 
 		return false;

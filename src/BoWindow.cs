@@ -71,12 +71,11 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
 
     public GameObject additionalButtonsElement;
 
-    private bool hideUiCalled = false;
+    private bool skipNextChoiceFill = false;
 
     public void LoadEventOnDemand(string id)
     {
-        var ev = eventQueue.GetNextEventById(id);
-        LoadStartingEvent(ev);
+        LoadStartingEvent(eventQueue.GetNextEventById(id));
     }
 
     public void OnBack()
@@ -137,7 +136,7 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
         additionalButtonsElement.SetActive(true);
     }
 
-    public void HideUiElements(bool hideUiCalled = false)
+    public void HideUiElements(bool skipNextChoiceFill = false)
     {
         foreach (var element in uiElementsToHide)
         {
@@ -151,7 +150,7 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
         
         // The flag makes the next FillChoices call skip filling once, so the choices stay hidden
         // after a later ShowUiElements(true).
-        this.hideUiCalled = hideUiCalled;
+        this.skipNextChoiceFill = skipNextChoiceFill;
     }
 
     public void ShowUiElements(bool showChoices = false)
@@ -267,8 +266,8 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
 
     private void OnChooseOption(BoEventElementChoice choice)
     {
-        // An unavailable choice is refused only when the game state is not its default value.
-        if (choice != null && !choice.IsAvailable() && Statics.GameState != default(GameState))
+        // An unavailable choice is refused only when the game state is not Game.
+        if (choice != null && !choice.IsAvailable() && Statics.GameState != GameState.Game)
         {
             Debug.LogError($"[BoWindow Debug]: Choosen option is not avaliable, and yet was clicked? Choice id {choice.Id}");
             return;
@@ -335,9 +334,9 @@ public class BoWindow : SaveableManagerBase<BoWindow>, MMEventListener<RegionEve
     private void FillChoices(BoEventElement element)
     {
         // The skip is one-shot: the flag is cleared here so that later calls fill choices again.
-        if (hideUiCalled)
+        if (skipNextChoiceFill)
         {
-            hideUiCalled = false;
+            skipNextChoiceFill = false;
             return;
         }
         
