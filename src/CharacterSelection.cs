@@ -90,8 +90,8 @@ public class CharacterSelection : MonoBehaviour
     private void Initialize()
     {
         //Highlight initially selected character
-        var initialSelectedCharacter = selectionSlots.Single(x => x.Character.CharacterName.ToLower() == initialCharacterSelected.ToLower());
-        HighlightCharacter(initialSelectedCharacter);
+        var initialSlot = selectionSlots.Single(x => x.Character.CharacterName.ToLower() == initialCharacterSelected.ToLower());
+        HighlightCharacter(initialSlot);
 
         //Assign click listeners
         foreach (var slot in selectionSlots)

@@ -116,13 +116,13 @@ public class CharactersContainer
 
     public bool CumulativeStatLessThan(string statName, float value)
     {
-        float maxNullCount = characters.Where(x => !x.IsDead()).Sum(x => x.GetStat(statName).GetMaxValue());
-        float currentNullCount = characters.Where(x => !x.IsDead()).Sum(x => x.GetStat(statName).Value);
+        float maxTotal = characters.Where(x => !x.IsDead()).Sum(x => x.GetStat(statName).GetMaxValue());
+        float currentTotal = characters.Where(x => !x.IsDead()).Sum(x => x.GetStat(statName).Value);
 
         // This is the living party's current total as a percentage of its maximum total. For
         // example, 30 out of 200 gives 15, so a value of 20 returns true. Dead members count
         // toward neither total.
-        return (currentNullCount * 100) / maxNullCount <= value;
+        return (currentTotal * 100) / maxTotal <= value;
     }
 
     public void ChangeSimpleProperty(string propertyName, string charId, float value)
@@ -358,13 +358,13 @@ public class CharactersContainer
             Destroy(deadCharacterWindow.gameObject);
             characterWindows.Remove(deadCharacterWindow);
 
-            var allDialogBoxByTransform = transform.GetComponentsInChildren<ICharacterPanelController>();
+            var characterPanels = transform.GetComponentsInChildren<ICharacterPanelController>();
 
-            foreach (var item in allDialogBoxByTransform)
+            foreach (var panel in characterPanels)
             {
-                if (item.Character == deadCharacter)
+                if (panel.Character == deadCharacter)
                 {
-                    Destroy(item.GameObject);
+                    Destroy(panel.GameObject);
                     break;
                 }
             }
@@ -441,7 +441,7 @@ public class CharactersContainer
 
         if (character != null)
         {
-            ToggleCharacterWindow(character); ;
+            ToggleCharacterWindow(character);
         }
     }
 
@@ -595,7 +595,7 @@ public class CharactersContainer
         }
     }
 
-    private bool TryGetCharactersByGroup(string groupName, List<Character> characters)
+    private bool TryGetCharactersByGroup(string groupName, List<Character> groupCharacters)
     {
         try
         {
@@ -604,7 +604,7 @@ public class CharactersContainer
             var groupMembers = this.characters.Where(x => x.GroupTypes.Contains(group)).ToList();
             if (groupMembers.Count > 0)
             {
-                characters.AddRange(groupMembers);
+                groupCharacters.AddRange(groupMembers);
             }
 
             return true;
@@ -626,13 +626,13 @@ public class CharactersContainer
             // before, and quests past the fourth reuse the last offset. For example, with
             // EventsExecuted at 12, five quest events become due after turns 17, 32, 32, 17 and
             // 17.
-            var offsetSharedTurnCost = new List<int> { 5, 20, 20, 5 };
-            var sharedTurnCost = Statics.EventsExecuted;
+            var questTurnOffsets = new List<int> { 5, 20, 20, 5 };
+            var baseTurn = Statics.EventsExecuted;
 
             foreach (var eventKey in character.QuestEvents)
             {
-                var modIndex = questIndex >= offsetSharedTurnCost.Count ? offsetSharedTurnCost.Count-1 : questIndex;
-                var condition = new List<string> { String.Concat("isAfterTurn ", sharedTurnCost + offsetSharedTurnCost[modIndex]) };
+                var offsetIndex = questIndex >= questTurnOffsets.Count ? questTurnOffsets.Count-1 : questIndex;
+                var condition = new List<string> { String.Concat("isAfterTurn ", baseTurn + questTurnOffsets[offsetIndex]) };
                 ManagerBase<BoRegionBasedEventQueueEx>.Instance.AddToPriorityEvents(eventKey, condition, true);
                 questIndex++;
             }

@@ -92,12 +92,7 @@ public class ChoiceUIStuff : MonoBehaviour
 
 	private void OnClickAction()
 	{
-		Action<IBlackoutChoice> action = this.onClick;
-		if (action == null)
-		{
-			return;
-		}
-		action(this.choice);
+		this.onClick?.Invoke(this.choice);
 	}
 
 	public void SetEmpty()
@@ -145,12 +140,7 @@ public class ChoiceUIStuff : MonoBehaviour
 	public void SetHover(bool value)
 	{
 		this.hover = value;
-		Action<bool, IBlackoutChoice> action = ChoiceUIStuff.onSetHover;
-		if (action == null)
-		{
-			return;
-		}
-		action(this.hover, this.choice);
+		ChoiceUIStuff.onSetHover?.Invoke(this.hover, this.choice);
 	}
 
 	/// <summary>
