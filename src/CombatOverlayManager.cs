@@ -191,7 +191,7 @@ public class CombatOverlayManager : SaveableManagerBase<CombatOverlayManager>
 
             currentWaitTimeMs -= Mathf.FloorToInt(timeTicks * 100);
 
-            var percent = System.Math.Round((float)currentWaitTimeMs / (float)waitTimeMs, 2);
+            var percent = System.Math.Round((float)currentWaitTimeMs / waitTimeMs, 2);
             ResizeImage((float)percent);
             ColorChoices((float)percent);
         }

@@ -29,7 +29,7 @@ public class CursorScript : MonoBehaviour
 		Vector3 mPos;
 			
 		//This line sets the scale of the old 4:3 resolutions to 640
-		mPos = ((Vector3)Input.mousePosition) * 640 / Screen.width;
+		mPos = Input.mousePosition * 640 / Screen.width;
 			
 			
 		//lock to nearest integer value other wise it ends up with a 1px blur

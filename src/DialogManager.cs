@@ -133,9 +133,6 @@ public class DialogManager : ManagerBase<DialogManager>
     {
         Debug.Log($"[DialogManager] Started dialog {dialogName}.");
 
-        // Captured so the loop can compare it against the current name after each entry.
-        string runningDialogName = dialogName;
-
         foreach (var dialogEntry in scriptedDialog.Entries)
         {
             // Entries for dead characters are skipped without any delay.
@@ -153,7 +150,7 @@ public class DialogManager : ManagerBase<DialogManager>
 
             // Checked after the wait, so a stop or a newer dialog ends this one only after the
             // line being shown.
-            if (currentDialogName != runningDialogName)
+            if (currentDialogName != dialogName)
             {
                 break;
             }

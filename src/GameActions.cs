@@ -687,8 +687,7 @@ public abstract class GenericGameActions
 
             // parse parameters and execute
             var parsedParameters = ParseParameters(description.Arguments.ToArray(), funcTypes);
-            var result = (T)methodDelegate.DynamicInvoke(parsedParameters);
-            return result;
+            return (T)methodDelegate.DynamicInvoke(parsedParameters);
         }
         catch (Exception ex)
         {
@@ -718,7 +717,7 @@ public abstract class GenericGameActions
 
             // create method of related type
             var funcTypes = method.GetParameters().Select(x => x.ParameterType);
-            var actionType = Expression.GetActionType(funcTypes.ToList().ToArray());
+            var actionType = Expression.GetActionType(funcTypes.ToArray());
             var methodDelegate = Delegate.CreateDelegate(actionType, this, method);
 
             // parse parameters and execute            

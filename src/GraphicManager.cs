@@ -4,10 +4,6 @@ using UnityEngine;
 
 public class GraphicManager : ManagerBase<GraphicManager>
 {
-    public GraphicManager()
-    {
-    }
-
     /// <summary>
     /// Default entries in a fixed order; serialized Inspector values replace these, including the
     /// names.
