@@ -88,8 +88,7 @@ public class House : MonoBehaviour
         // The mini window resumes the saved card in its Start.
         if (combatEventTriggered || ManagerBase<BoSaveLoadManager>.Instance.SaveFile.KeyExists(BoMiniWindow.CurrentEventSaveKey))
         {
-            GameObject miniWindowObject = ManagerBase<PrefabBank>.Instance.GetPrefabInstance("miniWindow", transform.parent);
-            BoMiniWindow miniWindow = miniWindowObject.GetComponent<BoMiniWindow>();
+            ManagerBase<PrefabBank>.Instance.GetPrefabInstance("miniWindow", transform.parent);
         }
     }
 
@@ -131,7 +130,7 @@ public class House : MonoBehaviour
                         DoorButtonState = room.doorButton.IsActive(),
                         Empty = room.Empty,
                         Locked = room.Locked,
-                        RoomOverlayState = room.closedRoomOverlay != null ? room.closedRoomOverlay.IsActive() : false,
+                        RoomOverlayState = room.closedRoomOverlay != null && room.closedRoomOverlay.IsActive(),
                         SearchButtonsState = new Dictionary<string, bool>()
                     }
                 };

@@ -83,21 +83,21 @@ public class OneResourceController : MonoBehaviour
     /// Overlapping calls are not cancelled; an earlier coroutine can reset colours while a later
     /// flash is still running.
     /// </summary>
-    private IEnumerator TimeoutRisingAnimation(bool show)
+    private IEnumerator TimeoutRisingAnimation(bool rising)
     {
-        var activeColor = show ? risingColor : fallingColor;
+        var activeColor = rising ? risingColor : fallingColor;
 
         valueImage.color = activeColor;
         arrowImage.color = activeColor;
         displayValue.color = activeColor;
-        animator.SetBool("rising", show);
+        animator.SetBool("rising", rising);
         animator.SetBool("showArrow", true);
 
         yield return new WaitForSeconds(risingAnimTimeout);
 
         // Sets rising to the opposite value rather than clearing it, and restores all colours to
         // black.
-        animator.SetBool("rising", !show);
+        animator.SetBool("rising", !rising);
         animator.SetBool("showArrow", false);
         valueImage.color = Color.black;
         arrowImage.color = Color.black;

@@ -304,7 +304,7 @@ public class RegionBasedQueue : IEventQueue
         executeNowQueue = new Queue<BoEvent>(queueState.ExecuteNowQueue.SelectMany(id => boProject.Events.Where(x => x.Id == id)));
         priorityEvents = queueState.PriorityEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
         randomEvents = queueState.RandomEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
-        recentlyExecuted = new Queue<BoEvent>(queueState.RecentlyExecuted.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList());
+        recentlyExecuted = new Queue<BoEvent>(queueState.RecentlyExecuted.SelectMany(id => boProject.Events.Where(x => x.Id == id)));
         regionEvents = queueState.RegionEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
         RegionEventsExecutedCount = queueState.RegionEventsExecutedCount;
         triggeredEvents = queueState.TriggeredEvents.SelectMany(id => boProject.Events.Where(x => x.Id == id)).ToList();
@@ -461,11 +461,11 @@ public class RegionBasedQueue : IEventQueue
         // Integer division; MaxEvents 20 with AmountOfEvents 4 gives a spacing of 5.
         // AmountOfEvents 0, or MaxEvents below AmountOfEvents giving 0, makes this or the next
         // line divide by zero.
-        var probe1 = currentRegion.RegionProperties.MaxEvents / forcePolicy.AmountOfEvents;
+        var spacing = currentRegion.RegionProperties.MaxEvents / forcePolicy.AmountOfEvents;
         // Number of events of this subtype owed so far: 12 events played with spacing 5 gives 2.
-        var probe2 = allExecutedInRegion.Count() / probe1;
+        var owedCount = allExecutedInRegion.Count() / spacing;
         // Forces one when fewer have run than owed, e.g. 1 combat out of 2 owed.
-        if (allExecutedInRegion.Count(x => x.SubType == eventSubtype) < probe2)
+        if (allExecutedInRegion.Count(x => x.SubType == eventSubtype) < owedCount)
         {
             // The event stays in regionEvents here; GetNextEvent removes it once chosen.
             boEvent = regionEvents.FirstOrDefault(x => x.SubType == eventSubtype);

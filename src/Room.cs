@@ -110,7 +110,6 @@ public class Room : MonoBehaviour
         }
         else
         {
-            this.doorButton = doorButton;
             this.doorButton.onClick.AddListener(() => OnDoorOpen(this, this.doorButton));
             SetupRoomOverlay(true);
         }
