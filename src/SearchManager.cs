@@ -21,9 +21,6 @@ public class SearchManager : ShowHideManagerBase<SearchManager>, ISaveableManage
 
     private GameObject currentHouse;
 
-    /// <summary>
-    /// DangerPerLevel is indexed by difficulty minus one; larger difficulties use its last entry.
-    /// </summary>
     public float DangerPerSecond = 2.0f;
     public float ClosedDoorChance = 0.5f;
     public float LockedDoorChance = 0.5f;
@@ -31,6 +28,9 @@ public class SearchManager : ShowHideManagerBase<SearchManager>, ISaveableManage
     public float ForceOpenMultiplier = 2.0f;
     public float CrowbarOpenMultiplier = 1.5f;
 
+    /// <summary>
+    /// DangerPerLevel is indexed by difficulty minus one; larger difficulties use its last entry.
+    /// </summary>
     public List<float> DangerPerLevel = new List<float>() { 10.0f, 15.0f, 20.0f };
 
     public AudioPlayGroup SearchAmbients;

@@ -35,11 +35,10 @@ public class TranslationsModel : ISerializationCallbackReceiver {
         _dictionary = new Translation[dictionary.Count];
         int index = 0;
         foreach(var pair in dictionary) {
-            var translation = new Translation {
+            _dictionary[index++] = new Translation {
                 id = pair.Key,
                 value = pair.Value
             };
-            _dictionary[index++] = translation;
         }
     }
 

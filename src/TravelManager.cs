@@ -256,7 +256,7 @@ public class TravelManager : ManagerBase<TravelManager>
         var minutes = 720 - currentTimeOfTheDay.Hour * 60 - currentTimeOfTheDay.Minute;
 
         var moonMins = minutes - 720;
-        float moonAlpha = 0;
+        float dayAlpha = 0;
 
         // From 18:00 on the moon is shifted a full day ahead so it rises as the sun sets.
         if (currentTimeOfTheDay.Hour >= 18 && currentTimeOfTheDay.Hour <= 23)
@@ -265,14 +265,14 @@ public class TravelManager : ManagerBase<TravelManager>
         // Between 6:00 and 18:00 alpha is 1 within 270 minutes of noon and falls to 0 at 370, for
         // example 0.5 at 7:50. It stays 0 at night.
         if (currentTimeOfTheDay.Hour >= 6 && currentTimeOfTheDay.Hour <= 18)
-            moonAlpha = Math.Max(Math.Min((370 - Math.Abs(minutes)), 100), 0) / 100.0f;
+            dayAlpha = Math.Max(Math.Min((370 - Math.Abs(minutes)), 100), 0) / 100.0f;
 
         SunObject.transform.localPosition = new Vector3(minutes, CalculateY(minutes));
         MoonObject.transform.localPosition = new Vector3(moonMins, CalculateY(moonMins));
 
-        travelBgImage.SetTransparency(moonAlpha);
-        mountainBg.SetTransparency(moonAlpha);
-        ChangeMaterialTintColorOfClouds(CalculateCloudsAlpha(moonAlpha));
+        travelBgImage.SetTransparency(dayAlpha);
+        mountainBg.SetTransparency(dayAlpha);
+        ChangeMaterialTintColorOfClouds(CalculateCloudsAlpha(dayAlpha));
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace _Console
         /// Exposes the live list that the input history reads from: the commands sent, without the
         /// errors written to the log.
         /// </summary>
-        public List<string> Logs => commands;
+        public List<string> Commands => commands;
 
         public void Send(string message)
         {
@@ -72,7 +72,7 @@ namespace _Console
 
         private Console console;
         
-        private int lastLogIndex;
+        private int lastCommandIndex;
         private bool moveCursorToTheEnd = false;
 
         public Console Console
@@ -129,20 +129,20 @@ namespace _Console
                     {
                         SendInput();
                         // also resets cycle
-                        lastLogIndex = 0;
+                        lastCommandIndex = 0;
                     }
                 }
                 // cycle through old messages
                 else if (e.keyCode == KeyCode.UpArrow && e.type == EventType.KeyDown && showConsole)
                 {
-                    if (console.Logs.Count > 0)
+                    if (console.Commands.Count > 0)
                     {
                         // minusing and then accesing index not to go from the beginning after first press
-                        int index = lastLogIndex >= console.Logs.Count ? 0 : lastLogIndex;
+                        int index = lastCommandIndex >= console.Commands.Count ? 0 : lastCommandIndex;
                         // With 3 logs, presses show items 2, 1 and 0, then wrap back to the
                         // newest.
-                        input = console.Logs[console.Logs.Count - index - 1];
-                        lastLogIndex = index + 1;
+                        input = console.Commands[console.Commands.Count - index - 1];
+                        lastCommandIndex = index + 1;
                         moveCursorToTheEnd = true;
                     }
                 }
