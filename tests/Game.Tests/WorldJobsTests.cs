@@ -10,8 +10,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 10-13 and 17-19 of issue 10 (search, travel and time, cutscenes, items, regions, toasts and
-    /// tooltips, the ActionsDesigner import) played through the Game scene, and the house's rules.
+    /// Jobs of the world (search, travel and time, cutscenes, items, regions, toasts and tooltips,
+    /// the ActionsDesigner import) played through the Game scene, and the house's rules.
     /// </summary>
     public class WorldJobsTests
     {
